@@ -1,0 +1,53 @@
+using UnityEngine;
+
+public class ChapelDestructible : MonoBehaviour
+{
+	/// <summary>
+	/// The static count is increased by every destructible's Start and must be reset before a new
+	/// screen's objects start.
+	/// </summary>
+	private static int destructibleCount;
+
+	private void Start()
+	{
+		destructibleCount++;
+	}
+
+	public static void ResetDestructibleCount()
+	{
+		destructibleCount = 0;
+	}
+
+	private void OnTriggerEnter2D(Collider2D col)
+	{
+		if (col.name.Contains("laser"))
+		{
+			Die();
+			// The count is decreased after each laser hit. Once 3 or fewer remain, the screen
+			// exits, and every later hit calls the exit again.
+			destructibleCount--;
+			if (destructibleCount <= 3)
+			{
+				LaserOptionScreen.instance.OnExitScreen();
+			}
+		}
+	}
+
+	private void Die()
+	{
+		ScreenEffects.instance.QuickFlash();
+		// Only the renderers and collider are disabled, so the object and its script stay alive.
+		base.GetComponent<SpriteRenderer>().enabled = false;
+		base.GetComponent<BoxCollider2D>().enabled = false;
+		base.GetComponent<RedBlueEffect>().Hide();
+		if ((bool)GetComponent<BlinkingText>())
+		{
+			GetComponent<BlinkingText>().enabled = false;
+		}
+		GameObject deathParticles = Object.Instantiate(LaserOptionScreen.instance.deathParticles);
+		deathParticles.gameObject.SetActive(true);
+		deathParticles.transform.position = base.transform.position;
+		deathParticles.GetComponent<ParticleSystem>().Play();
+		AudioController.Instance.PlaySound("destroy");
+	}
+}
