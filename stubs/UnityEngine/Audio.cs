@@ -1,0 +1,60 @@
+// Stand-in for the Unity engine: sound. Plain state holders; nothing is heard.
+namespace UnityEngine
+{
+	/// <summary>Blank placeholder sound, a second long.</summary>
+	public class AudioClip : Object
+	{
+		public float length = 1f;
+	}
+
+	/// <summary>Plays its clip: playing until stopped, or until a clip that does not loop has run its length.</summary>
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f;
+		public float pitch = 1f;
+		public bool loop;
+		public bool mute;
+		public bool playOnAwake = true;
+		private bool playing;
+		private float startTime;
+		public AudioClip lastOneShot;
+
+		public bool isPlaying
+		{
+			get { return playing && (loop || clip == null || Time.unscaledTime - startTime < clip.length); }
+		}
+
+		public float time
+		{
+			get { return isPlaying ? Time.unscaledTime - startTime : 0f; }
+			set { startTime = Time.unscaledTime - value; }
+		}
+
+		public void Play()
+		{
+			playing = true;
+			startTime = Time.unscaledTime;
+		}
+
+		public void Stop() { playing = false; }
+		public void Pause() { playing = false; }
+		public void UnPause() { playing = true; }
+
+		public void PlayOneShot(AudioClip oneShot)
+		{
+			lastOneShot = oneShot;
+		}
+
+		public void PlayOneShot(AudioClip oneShot, float volumeScale)
+		{
+			lastOneShot = oneShot;
+		}
+	}
+
+	public class AudioListener : Behaviour
+	{
+		public static float volume { get; set; } = 1f;
+		public static bool pause { get; set; }
+	}
+}
