@@ -124,7 +124,7 @@ public class PauseMenu : MonoBehaviour {
 		if (ScreenSwitcher.instance && ScreenSwitcher.instance.GetCurrentScreen() == "Finale")
 			AudioController.Instance.PauseLoop ();
 		isMainMenu = false;
-		Cursor.visible = true;
+		UnityEngine.Cursor.visible = true;
 		UICanvas.SetActive(true);
 		paused = true;
 		SFXSlider.value = AudioListener.volume;
@@ -146,7 +146,7 @@ public class PauseMenu : MonoBehaviour {
 		Time.timeScale = 1f;
 		// On the start screen the cursor stays visible because the menu is still in use there.
 		if(!isMainMenu)
-			Cursor.visible = false;
+			UnityEngine.Cursor.visible = false;
 		if (ScreenSwitcher.instance && ScreenSwitcher.instance.GetCurrentScreen() == "Finale")
 			AudioController.Instance.ResumeLoop ();
 		UICanvas.SetActive(false);
@@ -194,7 +194,7 @@ public class PauseMenu : MonoBehaviour {
 		// Progress is saved before the scene changes, and DisableMenu runs first so the main menu
 		// starts with time scale 1.
 		SaveManager.SaveGame();
-		Cursor.visible = true;
+		UnityEngine.Cursor.visible = true;
 		Application.LoadLevel("main_menu");
 	}
 

@@ -11,7 +11,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
+		private float sourceVolume = 1f;
 		public float pitch = 1f;
 		public bool loop;
 		public bool mute;
@@ -19,6 +19,13 @@ namespace UnityEngine
 		private bool playing;
 		private float startTime;
 		public AudioClip lastOneShot;
+
+		/// <summary>From 0 to 1, as the engine clamps it.</summary>
+		public float volume
+		{
+			get { return sourceVolume; }
+			set { sourceVolume = Mathf.Clamp01(value); }
+		}
 
 		public bool isPlaying
 		{
