@@ -9,9 +9,8 @@ public class DisplayChatLog : MonoBehaviour
 		for (int i = 0; i < GameData.PlayerInput.Count; i++)
 		{
 			textMesh.text = textMesh.text + GameData.PlayerInput[i] + " | ";
-			// The break follows entries 0, 4 and 8, so the first line holds one entry and later
-			// lines hold four.
-			if (i % 4 == 0)
+			// The break follows every fourth entry.
+			if (i % 4 == 3)
 			{
 				textMesh.text += "\n";
 			}

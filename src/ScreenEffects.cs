@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Screen-wide effects: overlays shown for a time (glitch, flash, melt, blur, obscure), the
+/// Screen-wide effects: overlays shown for a time (glitch, flash, static, melt, blur, obscure), the
 /// camera's shake, jitter and flip, and the time stop. Timed in real seconds, so they also end
 /// while the game is paused.
 /// </summary>
@@ -22,6 +22,7 @@ public class ScreenEffects : MonoBehaviour
 	[SerializeField] private GameObject meltOverlay;
 	[SerializeField] private GameObject blurOverlay;
 	[SerializeField] private GameObject obscureOverlay;
+	[SerializeField] private GameObject staticOverlay;
 	[SerializeField] private Transform cameraTransform;
 
 	private readonly Dictionary<GameObject, float> overlayEnds = new Dictionary<GameObject, float>();
@@ -57,6 +58,14 @@ public class ScreenEffects : MonoBehaviour
 	public void QuickFlash()
 	{
 		ShowOverlay(flashOverlay, QUICK_FLASH_TIME);
+	}
+
+	/// <summary>
+	/// Shows the static overlay for the given seconds.
+	/// </summary>
+	public void StaticFlash(float duration)
+	{
+		ShowOverlay(staticOverlay, duration);
 	}
 
 	public void ScreenMelt(float duration)
