@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using DesignTools;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Keeps the messages a screen gets.</summary>
+public class MessageLog : MonoBehaviour
+{
+	public readonly List<string> got = new List<string>();
+
+	void OnSequenceComplete(string id) { got.Add("complete " + id); }
+	void Shout() { got.Add("Shout"); }
+	void ProcessMessage(string line) { got.Add(line); }
+}
+
+public class DialogueTests
+{
+	/// <summary>The effects and audio objects every scene holds, then the test's own.</summary>
+	private static void BuildScene(Action more)
+	{
+		EngineHost.Reset();
+		EngineHost.Build(() =>
+		{
+			ScreenEffects effects = new GameObject("ScreenEffects").AddComponent<ScreenEffects>();
+			foreach (string name in new[] { "glitch", "static" })
+			{
+				GameObject overlay = new GameObject(name);
+				overlay.transform.SetParent(effects.transform);
+				overlay.SetActive(false);
+				EngineHost.Set(effects, name + "Overlay", overlay);
+			}
+			EngineHost.Set(effects, "cameraTransform", new GameObject("Camera").transform);
+			new GameObject("AudioController").AddComponent<AudioController>();
+			more();
+		});
+	}
+
+	private static DialogueEntry Entry(TypedText text, string line, float speed, float wait)
+	{
+		return new DialogueEntry { typedText = text, dialogueText = line, typeSpeed = speed, waitTime = wait };
+	}
+
+	private static DialogueSequence Sequence(string id, float delay, params DialogueEntry[] entries)
+	{
+		return new DialogueSequence { sequenceID = id, startDelay = delay, sequence = new List<DialogueEntry>(entries) };
+	}
+
+	private static string Text(Component c)
+	{
+		return c.GetComponent<TextMesh>().text;
+	}
+
+	private static bool SoundRequested(string id)
+	{
+		return Array.Exists(AudioController.Instance.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == id);
+	}
+
+	[Fact]
+	public void SequenceTypesItsLinesSendsItsMessagesAndCompletes()
+	{
+		DialogueSequencer sequencer = null;
+		MessageLog log = null;
+		TypedText text = null, reply = null;
+		GameObject bubble = null;
+		BuildScene(() =>
+		{
+			GameObject screen = new GameObject("Screen");
+			log = screen.AddComponent<MessageLog>();
+			sequencer = new GameObject("Sequencer").AddComponent<DialogueSequencer>();
+			text = new GameObject("Line").AddComponent<TypedText>();
+			reply = new GameObject("Reply").AddComponent<TypedText>();
+			bubble = new GameObject("Bubble");
+			bubble.SetActive(false);
+			DialogueEntry first = Entry(text, "Hi there", 0.1f, 1f);
+			first.messageID = "Shout";
+			first.soundID = "voice";
+			first.doScreenEffect = true;
+			first.screenEffect = ScreenEffectType.Glitch;
+			first.activateGameObject = bubble;
+			DialogueEntry second = Entry(reply, "Bye", 0.05f, 0.5f);
+			second.clearAfterWait = false;
+			DialogueSequence x = Sequence("X", 0.5f, first, second);
+			x.messageReceiver = screen;
+			EngineHost.Set(sequencer, "sequences", new List<DialogueSequence> { x });
+		});
+
+		sequencer.StartCoroutine(sequencer.DoSequence("X"));
+		EngineHost.RunFor(0.4f);
+		Assert.Equal("", Text(text));
+		Assert.Empty(log.got);
+		EngineHost.RunFor(0.15f);
+		Assert.Equal(new[] { "Shout" }, log.got);
+		Assert.True(bubble.activeSelf);
+		Assert.NotNull(GameObject.Find("glitch"));
+		Assert.True(SoundRequested("voice"));
+		EngineHost.RunFor(0.3f);
+		Assert.InRange(Text(text).Length, 3, 4);
+		Assert.StartsWith(Text(text), "Hi there");
+
+		Assert.True(EngineHost.RunUntil(() => Text(text) == "Hi there", 1f));
+		EngineHost.RunFor(0.9f);
+		Assert.Equal("Hi there", Text(text));
+		Assert.Equal("", Text(reply));
+		Assert.True(EngineHost.RunUntil(() => log.got.Contains("complete X"), 2f));
+		Assert.Equal("", Text(text));
+		Assert.Equal("Bye", Text(reply));
+
+		log.got.Clear();
+		sequencer.StartCoroutine(sequencer.DoSequence("X"));
+		EngineHost.RunFor(0.8f);
+		sequencer.StopCurrentSequence();
+		EngineHost.RunFor(5f);
+		Assert.Equal(new[] { "Shout" }, log.got);
+		Assert.Equal("", Text(text));
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void IntroAndSecondDialoguesMoveOnWhenTheirSequencesEnd()
+	{
+		TypedText text = null;
+		BuildScene(() =>
+		{
+			GameObject switcher = new GameObject("ScreenSwitcher");
+			switcher.AddComponent<ScreenSwitcher>();
+			text = new GameObject("Speech").AddComponent<TypedText>();
+			foreach (string id in new[] { "Intro", "Tutorial1", "Second", "Level2" })
+			{
+				GameObject screen = new GameObject(id);
+				screen.transform.SetParent(switcher.transform);
+				screen.SetActive(id == "Intro");
+			}
+			GameObject intro = switcher.transform.Find("Intro").gameObject;
+			DialogueEntry greeting = Entry(text, "Hello", 0.02f, 0.2f);
+			greeting.clearAfterWait = false;
+			EngineHost.Set(intro.AddComponent<DesignTools.DialogueSequencer>(), "sequences",
+				new List<DialogueSequence> { Sequence("Other", 0f), Sequence("GreetingSequence", 0f, greeting) });
+			intro.AddComponent<IntroDialogueScreen>();
+
+			GameObject second = switcher.transform.Find("Second").gameObject;
+			DesignTools.DialogueSequencer secondSequencer = second.AddComponent<DesignTools.DialogueSequencer>();
+			EngineHost.Set(secondSequencer, "sequences", new List<DialogueSequence> { Sequence("Talk", 0.5f, Entry(text, "Again", 0.02f, 0.2f)) });
+			EngineHost.Set(secondSequencer, "startSequenceID", "Talk");
+			second.AddComponent<SecondDialogueScreen>();
+		});
+
+		EngineHost.Frame();
+		Assert.Equal("Intro", ScreenSwitcher.instance.GetCurrentScreen());
+		Assert.True(EngineHost.RunUntil(() => ScreenSwitcher.instance.GetCurrentScreen() == "Tutorial1", 2f));
+		Assert.Equal("Hello", Text(text));
+
+		ScreenSwitcher.instance.SwitchToScreen("Second");
+		EngineHost.RunFor(0.6f);
+		Assert.Equal("Second", ScreenSwitcher.instance.GetCurrentScreen());
+		Assert.True(EngineHost.RunUntil(() => ScreenSwitcher.instance.GetCurrentScreen() == "Level2", 2f));
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void ScreenEffectSequenceAppliesEachEffectInTurn()
+	{
+		ScreenEffectsSequencer sequencer = null;
+		MessageLog log = null;
+		BuildScene(() =>
+		{
+			log = new GameObject("Boss").AddComponent<MessageLog>();
+			sequencer = new GameObject("Effects").AddComponent<ScreenEffectsSequencer>();
+			List<ScreenEffectEntry> entries = new List<ScreenEffectEntry>
+			{
+				new ScreenEffectEntry { type = ScreenEffectType.Glitch, length = 0.5f, waitTimeAfter = 0.5f, messageID = "Shout" },
+				new ScreenEffectEntry { type = ScreenEffectType.ScreenShake, startEffect = true, waitTimeAfter = 1f },
+				new ScreenEffectEntry { type = ScreenEffectType.StaticFlash, length = 0.3f },
+				new ScreenEffectEntry { type = ScreenEffectType.ScreenShake, stopEffect = true }
+			};
+			EngineHost.Set(sequencer, "sequences", new List<ScreenEffectSequence>
+			{
+				new ScreenEffectSequence { sequenceID = "CoreFileDelete", messageReceiver = log.gameObject, sequence = entries }
+			});
+		});
+		Transform cam = GameObject.Find("Camera").transform;
+
+		sequencer.StartCoroutine(sequencer.DoSequence("CoreFileDelete"));
+		EngineHost.Frame();
+		Assert.NotNull(GameObject.Find("glitch"));
+		Assert.Equal(new[] { "Shout" }, log.got);
+		EngineHost.RunFor(0.7f);
+		Assert.Null(GameObject.Find("glitch"));
+		Assert.True(cam.localPosition.magnitude < 1e-5f);
+		EngineHost.RunFor(0.5f);
+		Assert.True(cam.localPosition.magnitude > 1e-5f);
+		Assert.Null(GameObject.Find("static"));
+		EngineHost.RunFor(1f);
+		Assert.NotNull(GameObject.Find("static"));
+		EngineHost.RunFor(0.5f);
+		Assert.Null(GameObject.Find("static"));
+		Assert.True(cam.localPosition.magnitude < 1e-5f);
+	}
+
+	[Fact]
+	public void TalkingFaceMovesItsMouthOnlyWhileTyping()
+	{
+		TypedText text = null;
+		PISpriteRenderer face = null;
+		Sprite open = null, shut = null, idle = null;
+		BuildScene(() =>
+		{
+			open = Resources.Load<Sprite>("open");
+			shut = Resources.Load<Sprite>("shut");
+			idle = Resources.Load<Sprite>("idle");
+			text = new GameObject("Speech").AddComponent<TypedText>();
+			GameObject head = new GameObject("Face");
+			face = head.AddComponent<PISpriteRenderer>();
+			DialogueAnimation anim = head.AddComponent<DialogueAnimation>();
+			EngineHost.Set(anim, "frame1", open);
+			EngineHost.Set(anim, "frame2", shut);
+			EngineHost.Set(anim, "idleFrame", idle);
+			EngineHost.Set(anim, "targetText", text);
+			EngineHost.Set(anim, "animTime", 0.1f);
+		});
+		EngineHost.Frame();
+		Assert.Same(idle, face.PSprite);
+
+		text.TypeMessage("Hello there, friend", null);
+		List<Sprite> seen = new List<Sprite>();
+		while (text.typing)
+		{
+			EngineHost.Frame();
+			if (text.typing && (seen.Count == 0 || seen[seen.Count - 1] != face.PSprite)) seen.Add(face.PSprite);
+		}
+		// The idle frame stays until the first swap, then the two mouth frames alternate.
+		Assert.Same(idle, seen[0]);
+		Assert.True(seen.Count >= 5);
+		for (int i = 1; i < seen.Count; i++) Assert.Same(i % 2 == 1 ? shut : open, seen[i]);
+		EngineHost.Frame();
+		Assert.Same(idle, face.PSprite);
+	}
+
+	[Fact]
+	public void BrokenWorldMascotAppearsAfterItsCodeTextShows()
+	{
+		GameObject mascot = null;
+		BuildScene(() =>
+		{
+			GameObject screen = new GameObject("BrokenWorld2");
+			BrokenWorld2Screen broken = screen.AddComponent<BrokenWorld2Screen>();
+			mascot = new GameObject("Mascot");
+			mascot.transform.SetParent(screen.transform);
+			mascot.SetActive(false);
+			EngineHost.Set(broken, "satanMascot", mascot);
+			GameObject code = new GameObject("CodeText2");
+			code.transform.SetParent(screen.transform);
+			code.AddComponent<MeshRenderer>();
+			TypeWhenVisible typing = code.AddComponent<TypeWhenVisible>();
+			EngineHost.Set(typing, "typedMessage", "if (pony) jump();");
+			EngineHost.Set(typing, "sendMessageUpWhenVisible", "OnCodeText2BecomeVisible");
+		});
+
+		EngineHost.RunFor(0.6f);
+		Assert.StartsWith("i", GameObject.Find("CodeText2").GetComponent<TextMesh>().text);
+		EngineHost.RunFor(1.3f);
+		Assert.False(mascot.activeSelf);
+		EngineHost.RunFor(0.3f);
+		Assert.True(mascot.activeSelf);
+		Assert.NotNull(GameObject.Find("glitch"));
+		Assert.True(SoundRequested("glitch"));
+	}
+}
