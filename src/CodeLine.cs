@@ -76,13 +76,13 @@ public class CodeLine : MonoBehaviour {
                 // Only Equal honours conditionTrue, where false inverts the test; GreaterThan and
                 // LessThan ignore it.
                 return variable.value == variableMod && conditionTrue || variable.value != variableMod && !conditionTrue;
+            case ConditionType.NotEqual: 
+                return variable.value != variableMod;
             case ConditionType.GreaterThan: 
                 return variable.value > variableMod;
             case ConditionType.LessThan: 
                 return variable.value < variableMod;
         }
-        // NotEqual has no case, so a NotEqual line always evaluates false and restarts its
-        // pointer.
         return false;
     }
 

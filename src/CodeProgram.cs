@@ -563,11 +563,9 @@ public class CodeProgram : MonoBehaviour {
             //Search through pointer's next line and see if they are switch lines. If they are, turn them on!
             for (int c = 0; c < pointers.Count; c++) {
                 CodePointer codePointer = pointers[c]; //Create temporary codePointer(Just for organizational purpoeses!)
-                //Stop when a pointer reaches the end of a thread!
+                //Skip a pointer that reaches the end of a thread!
                 if (codePointer.lineIndex + 1 >= threads[codePointer.threadIndex].Count) {
-                    // This is a break, not a continue, so one pointer at the end of its thread
-                    // skips the switch check for every pointer after it.
-                    break;
+                    continue;
                 }
                 CodeLine nextCodeLine = threads[codePointer.threadIndex][codePointer.lineIndex + 1]; //Create temporary nextCodeLine (It's the next code line on from the pointer!)
                 if (nextCodeLine.type == CodeLine.LineType.Switch) { //If the next code line is a switch...
