@@ -23,11 +23,10 @@ public class CodePuzzleTests
 		new GameObject("MaterialHandler").AddComponent<MaterialHandler>();
 	}
 
-	private static GameObject Prefab(string name, params Type[] components)
+	private static void Prefab(string name, params Type[] components)
 	{
 		GameObject prefab = EngineHost.CreatePrefab("Prefabs/CodePuzzleGeneration/" + name, name);
 		foreach (Type t in components) prefab.AddComponent(t);
-		return prefab;
 	}
 
 	/// <summary>
