@@ -241,6 +241,38 @@ public class CodePuzzleTests
 	}
 
 	[Fact]
+	public void ActIIIPuzzleScreenTalksOnItsFirstSwitch()
+	{
+		Build("text|switch|gate|text|switch|text");
+		GameObject screen = new GameObject("Puzzle3Screen");
+		GameObject bubble = new GameObject("bubble");
+		GameObject split = new GameObject("SplitBlock");
+		split.SetActive(false);
+		TypedText text = new GameObject("soul_dialogue").AddComponent<TypedText>();
+		DialogueSequencer sequencer = screen.AddComponent<DialogueSequencer>();
+		DialogueEntry reveal = new DialogueEntry { typedText = text, dialogueText = "LOOK", typeSpeed = 0.05f, waitTime = 0.2f, messageID = "RevealSplitBlock" };
+		DialogueEntry ready = new DialogueEntry { typedText = text, dialogueText = "GO", typeSpeed = 0.05f, waitTime = 0.2f, messageID = "OnPuzzleReady" };
+		EngineHost.Set(sequencer, "sequences", new List<DialogueSequence> { new DialogueSequence { sequenceID = "Split", messageReceiver = screen, sequence = new List<DialogueEntry> { reveal, ready } } });
+		ActIIIPuzzleScreen puzzle = screen.AddComponent<ActIIIPuzzleScreen>();
+		EngineHost.Set(puzzle, "program", program);
+		EngineHost.Set(puzzle, "speechBubble", bubble);
+		EngineHost.Set(puzzle, "splitBlock", split);
+
+		Steps(2);
+		program.enabled = false;
+		Assert.True(EngineHost.RunUntil(() => split.activeSelf, 1f));
+		Assert.Contains(AudioController.Instance.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "plock");
+		Assert.True(EngineHost.RunUntil(() => program.enabled, 1f));
+		Assert.True(EngineHost.RunUntil(() => !bubble.activeSelf, 1f));
+
+		// The later switch does not start the dialogue again.
+		Steps(4);
+		EngineHost.RunFor(0.1f);
+		Assert.Equal(string.Empty, text.GetComponent<TextMesh>().text);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
 	public void GeneratorBuildsAPuzzleTheProgramRuns()
 	{
 		EngineHost.Reset();
