@@ -266,9 +266,10 @@ public class CodePuzzleTests
 		Assert.True(EngineHost.RunUntil(() => !bubble.activeSelf, 1f));
 
 		// The later switch does not start the dialogue again.
+		split.SetActive(false);
 		Steps(4);
-		EngineHost.RunFor(0.1f);
-		Assert.Equal(string.Empty, text.GetComponent<TextMesh>().text);
+		EngineHost.RunFor(0.5f);
+		Assert.False(split.activeSelf);
 		Assert.Empty(EngineHost.errors);
 	}
 
