@@ -10,8 +10,7 @@ public class LoadBarController : MonoBehaviour
     
     void Start()
     {
-        // loadOnStart is not checked here; loading always begins on Start.
-        StartCoroutine(DoLoad());
+        if (loadOnStart) StartCoroutine(DoLoad());
     }
     
     public IEnumerator DoLoad()

@@ -1,0 +1,7 @@
+/// <summary>
+/// The mouse buttons, numbered as Input's mouse button calls count them.
+/// </summary>
+public enum MouseButton
+{
+	LeftMouse = 0
+}
