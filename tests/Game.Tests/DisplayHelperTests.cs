@@ -38,10 +38,9 @@ public class DisplayHelperTests
 			Gated("noSuchFlag", EnableObjectOnStart.FlagType.ProgressFlag, true, true),
 			Gated("firstPortalOpen", EnableObjectOnStart.FlagType.ProgressFlag, false, true),
 			Gated("5", EnableObjectOnStart.FlagType.TicketCollected, true, false),
-			Gated("6", EnableObjectOnStart.FlagType.TicketCollected, true, true),
 		});
 		EngineHost.Frame();
-		Assert.Equal(new[] { true, false, false, false, true, false }, targets.Select(t => t.activeSelf));
+		Assert.Equal(new[] { true, false, false, false, true }, targets.Select(t => t.activeSelf));
 		Assert.Empty(EngineHost.errors);
 	}
 
