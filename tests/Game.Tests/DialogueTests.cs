@@ -237,32 +237,55 @@ public class DialogueTests
 	}
 
 	[Fact]
-	public void BrokenWorldMascotAppearsAfterItsCodeTextShows()
+	public void BrokenWorldPartsAppearAfterTheirCodeTextShows()
 	{
-		GameObject mascot = null;
+		GameObject mascot = null, ponies = null;
+		RainbowText rainbow = null;
 		BuildScene(() =>
 		{
-			GameObject screen = new GameObject("BrokenWorld2");
-			BrokenWorld2Screen broken = screen.AddComponent<BrokenWorld2Screen>();
-			mascot = new GameObject("Mascot");
-			mascot.transform.SetParent(screen.transform);
-			mascot.SetActive(false);
-			EngineHost.Set(broken, "satanMascot", mascot);
-			GameObject code = new GameObject("CodeText2");
-			code.transform.SetParent(screen.transform);
-			code.AddComponent<MeshRenderer>();
-			TypeWhenVisible typing = code.AddComponent<TypeWhenVisible>();
-			EngineHost.Set(typing, "typedMessage", "if (pony) jump();");
-			EngineHost.Set(typing, "sendMessageUpWhenVisible", "OnCodeText2BecomeVisible");
+			GameObject world2 = new GameObject("BrokenWorld2");
+			mascot = Hidden(world2, "Mascot");
+			EngineHost.Set(world2.AddComponent<BrokenWorld2Screen>(), "satanMascot", mascot);
+			Code(world2, "CodeText2", "OnCodeText2BecomeVisible");
+			GameObject world1 = new GameObject("BrokenWorld1");
+			ponies = Hidden(world1, "Ponies");
+			EngineHost.Set(world1.AddComponent<BrokenWorld1Screen>(), "spawnedPonies", ponies);
+			Code(world1, "CodeText2b", "OnCodeText2BecomeVisible");
+			rainbow = Code(world1, "CodeText3", "OnCodeText3BecomeVisible").AddComponent<RainbowText>();
+			rainbow.enabled = false;
 		});
 
 		EngineHost.RunFor(0.6f);
 		Assert.StartsWith("i", GameObject.Find("CodeText2").GetComponent<TextMesh>().text);
 		EngineHost.RunFor(1.3f);
 		Assert.False(mascot.activeSelf);
-		EngineHost.RunFor(0.3f);
+		Assert.False(ponies.activeSelf);
+		EngineHost.RunFor(0.7f);
 		Assert.True(mascot.activeSelf);
+		Assert.True(ponies.activeSelf);
+		Assert.False(rainbow.enabled);
 		Assert.NotNull(GameObject.Find("glitch"));
 		Assert.True(SoundRequested("glitch"));
+		EngineHost.RunFor(0.5f);
+		Assert.True(rainbow.enabled);
+	}
+
+	private static GameObject Hidden(GameObject screen, string name)
+	{
+		GameObject part = new GameObject(name);
+		part.transform.SetParent(screen.transform);
+		part.SetActive(false);
+		return part;
+	}
+
+	private static GameObject Code(GameObject screen, string name, string message)
+	{
+		GameObject code = new GameObject(name);
+		code.transform.SetParent(screen.transform);
+		code.AddComponent<MeshRenderer>();
+		TypeWhenVisible typing = code.AddComponent<TypeWhenVisible>();
+		EngineHost.Set(typing, "typedMessage", "if (pony) jump();");
+		EngineHost.Set(typing, "sendMessageUpWhenVisible", message);
+		return code;
 	}
 }
