@@ -4,7 +4,8 @@ using System.Collections.Generic;
 /// <summary>
 /// The chat window of a fake desktop. Shows the last lines of its messages, wrapped to the window.
 /// On Enter the player's line in its field is posted under userName, kept in
-/// GameData.PlayerInput, and handed up to the screen's ProcessMessage; an empty line is dropped.
+/// GameData.PlayerInput, and handed up to the screen's ProcessMessage (and to the first desktop's
+/// OSScreen with this box); an empty line is dropped.
 /// A box with saveLines keeps its messages, so a later chat can show them with DisplaySavedLines.
 /// </summary>
 public class ChatBox : MonoBehaviour
@@ -44,6 +45,7 @@ public class ChatBox : MonoBehaviour
 		string line = userName + typed;
 		AddMessage(line);
 		SendMessageUpwards("ProcessMessage", line, SendMessageOptions.DontRequireReceiver);
+		if (OSScreen.instance != null) OSScreen.instance.ProcessMessage(gameObject, line);
 	}
 
 	public void AddMessage(string message)

@@ -81,10 +81,9 @@ public class SearchToolPuzzle : MonoBehaviour
         {
             i++;
 
-            // i is increased before indexing, so forward order starts at index 1 and never shows
-            // entry 0. With 15 entries and reversed order, the indices run from 14 down to 15
-            // minus the entry count.
-            ptm.Text = leastToGreatest ? garbledList[garbledList.Count - i] : garbledList[i];
+            // i is increased before indexing, so forward order reads index i - 1. With 15 entries
+            // and reversed order, the indices run from 14 down to 15 minus the entry count.
+            ptm.Text = leastToGreatest ? garbledList[garbledList.Count - i] : garbledList[i - 1];
 
             if (ptm.Text == "PonyIsland.exe - 1%")
             {
