@@ -1,5 +1,5 @@
 /// <summary>
-/// A slider of the sound settings; it slides as every BaseSlider does.
+/// A volume slider of the sound sliders puzzle; it slides as every BaseSlider does.
 /// </summary>
 public class VolumeSlider : BaseSlider
 {
