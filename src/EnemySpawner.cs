@@ -187,9 +187,9 @@ public class EnemySpawner : MonoBehaviour
             {
                 // Every 3 enemies, switch type with the glitched spawn chance
                 int lastSwitch = 0;
-                // Starting as true makes the first three enemies glitched, for example glitched
-                // x3, then possibly a switch at i=3, 6, and so on.
-                bool lastUsedEnemy = true;
+                // Starting as false makes the first three enemies normal, then possibly a switch
+                // at i=3, 6, and so on; a chance of 0 never glitches any.
+                bool lastUsedEnemy = false;
                 for (int i = 0; i < numEnemies; i++)
                 {
                     if (i >= lastSwitch + 3)
