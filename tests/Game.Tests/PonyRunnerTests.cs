@@ -1,0 +1,312 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PonyRunnerTests
+{
+	internal static GameObject Child(GameObject parent, string name, float x = 0f, float y = 0f)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.SetParent(parent.transform, false);
+		go.transform.localPosition = new Vector3(x, y, 0f);
+		return go;
+	}
+
+	internal static GameObject Screen(string id)
+	{
+		GameObject screen = Child(GameObject.Find("ScreenSwitcher"), id);
+		screen.SetActive(false);
+		return screen;
+	}
+
+	internal static string Current()
+	{
+		return ScreenSwitcher.instance.GetCurrentScreen();
+	}
+
+	/// <summary>Chapter 2's scene: its manager, the core objects, the dialogue and the Start screen.</summary>
+	internal static void LoadPart2(Action more)
+	{
+		EngineHost.Reset();
+		PauseMenu.paused = false;
+		EngineHost.RegisterScene("game_PART2", () =>
+		{
+			Child(null, "Main Camera").AddComponent<Camera>().tag = "MainCamera";
+			Child(null, "GameManager").AddComponent<GMPart2>();
+			ScreenEffects effects = Child(null, "ScreenEffects").AddComponent<ScreenEffects>();
+			foreach (string overlay in new[] { "glitchOverlay", "flashOverlay" })
+			{
+				EngineHost.Set(effects, overlay, Child(effects.gameObject, overlay));
+				((GameObject)EngineHost.Get(effects, overlay)).SetActive(false);
+			}
+			Child(null, "AudioController").AddComponent<AudioController>();
+			Child(null, "Cursor").AddComponent<Cursor>();
+			GameObject tickets = Child(null, "TicketManager");
+			GameObject hand = Child(tickets, "Hand");
+			Child(Child(hand, "ticket_hand_left"), "handanim").AddComponent<Animator>();
+			EngineHost.Set(tickets.AddComponent<TicketManager>(), "handAnim", hand);
+			Child(null, "dialogue").AddComponent<TypedText>();
+			Child(null, "ScreenSwitcher").AddComponent<ScreenSwitcher>();
+			Child(GameObject.Find("ScreenSwitcher"), "Start");
+			more();
+		});
+		Application.LoadLevel("game_PART2");
+		EngineHost.Frame();
+	}
+
+	/// <summary>The jumping game's screen: the spawner on it, the pony at (-4, -2), gates from the prefab.</summary>
+	internal static GateSpawner GameScreen(float goalMin)
+	{
+		GameObject gate = EngineHost.CreatePrefab("gate", "gate");
+		gate.transform.position = new Vector3(0f, -2f, 0f);
+		gate.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 1f);
+		GameObject screen = Screen("Game");
+		GateSpawner spawner = screen.AddComponent<GateSpawner>();
+		EngineHost.Set(spawner, "gatePrefab", gate);
+		EngineHost.Set(spawner, "waitRandom", 0f);
+		EngineHost.Set(spawner, "waitStep", 0.25f);
+		spawner.waitMin = 1f;
+		spawner.goalMin = goalMin;
+		Child(screen, "Pony", -4f, -2f).AddComponent<Pony>().gameObject.AddComponent<BoxCollider2D>();
+		return spawner;
+	}
+
+	private static readonly HashSet<GameObject> touched = new HashSet<GameObject>();
+
+	/// <summary>One frame, then the physics' part: a trigger message when a gate first overlaps the pony.</summary>
+	private static void Step(GameObject pony)
+	{
+		EngineHost.Frame();
+		if (!pony.activeInHierarchy) return;
+		Bounds body = pony.GetComponent<Collider2D>().bounds;
+		GameObject hit = pony.transform.parent.GetComponentsInChildren<Collider2D>()
+			.Select(c => c.gameObject).FirstOrDefault(g => g.name.StartsWith("gate") && g.GetComponent<Collider2D>().bounds.Intersects(body));
+		if (hit != null && touched.Add(hit)) EngineHost.Trigger2D(pony, hit);
+	}
+
+	private static bool StepUntil(GameObject pony, Func<bool> condition, float seconds)
+	{
+		for (float t = 0f; t < seconds; t += EngineHost.frameTime)
+		{
+			if (condition()) return true;
+			Step(pony);
+		}
+		return condition();
+	}
+
+	[Fact]
+	public void PonyJumpsGatesAndAHitEndsTheRunWhileClearingThemWins()
+	{
+		GateSpawner spawner = null;
+		Transform pointer = null;
+		Chapter1ScreensTests.Load(() =>
+		{
+			spawner = GameScreen(0.5f);
+			OldProgressBar bar = Child(spawner.gameObject, "bar").AddComponent<OldProgressBar>();
+			bar.spawner = spawner;
+			bar.pointer = pointer = Child(bar.gameObject, "pointer").transform;
+			Screen("Success");
+			Screen("GameOver");
+		});
+		ScreenSwitcher.instance.SwitchToScreen("Game");
+		GameObject pony = GameObject.Find("Pony");
+		Step(pony);
+		Assert.Equal(-4.5f, pointer.localPosition.x);
+
+		// Standing still, the first gate runs into the pony.
+		Assert.True(StepUntil(pony, () => Current() != "Game", 4f));
+		Assert.Equal("GameOver", Current());
+
+		ScreenSwitcher.instance.SwitchToScreen("Game");
+		Func<float> nextGate = () => spawner.GetComponentsInChildren<Transform>().Where(t => t.name.StartsWith("gate") && t.position.x > -4f).Select(t => t.position.x + 4f).DefaultIfEmpty(99f).Min();
+		Assert.True(StepUntil(pony, () => nextGate() < 2.8f, 4f));
+		EngineHost.PressKey(KeyCode.Space);
+		Assert.False(pony.GetComponent<Pony>().grounded);
+		Assert.True(pony.transform.position.y > -2f);
+		Assert.True(StepUntil(pony, () => pointer.localPosition.x == 0f, 1f));
+		Assert.True(StepUntil(pony, () => pony.GetComponent<Pony>().grounded, 1f));
+		Assert.Equal(-2f, pony.transform.position.y);
+
+		Assert.True(StepUntil(pony, () => nextGate() < 2.8f, 4f));
+		EngineHost.PressKey(KeyCode.Space);
+		Assert.True(StepUntil(pony, () => Current() != "Game", 2f));
+		Assert.Equal("Success", Current());
+		Assert.True(GameManager.progressFlags["firstPonyJumpingSucceeded"]);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	private static HashSet<string> Lines(string dialogue, float seconds)
+	{
+		TextMesh text = GameObject.Find(dialogue).GetComponent<TextMesh>();
+		HashSet<string> shown = new HashSet<string>();
+		EngineHost.RunUntil(() => { shown.Add(text.text); return false; }, seconds);
+		return shown;
+	}
+
+	/// <summary>A new run on the Game screen, ended by the first gate that the host reports touching the pony.</summary>
+	private static void RunIntoAGate()
+	{
+		ScreenSwitcher.instance.SwitchToScreen("Game");
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("gate(Clone)") != null, 3f));
+		EngineHost.Trigger2D(GameObject.Find("Pony"), GameObject.Find("gate(Clone)"));
+		Assert.Equal("GameOver", Current());
+	}
+
+	[Fact]
+	public void Part2GameOversTauntThenHintAndTheSecondSuccessGoesToRage()
+	{
+		GameObject options = null;
+		LoadPart2(() =>
+		{
+			GateSpawner spawner = GameScreen(0.75f);
+			Child(spawner.gameObject, "EnemySpawner").AddComponent<EnemySpawner>().enabled = false;
+			Child(spawner.gameObject, "RainParticles").AddComponent<ParticleSystem>();
+			foreach (string id in new[] { "Success", "Rage" }) Screen(id);
+			Child(Screen("GameOver"), "gameover_back").AddComponent<BoxCollider2D>().gameObject.AddComponent<MenuGeneric.MenuItem>();
+			options = Child(GameObject.Find("Start"), "options");
+			options.AddComponent<SpriteRenderer>().enabled = false;
+			Child(GameObject.Find("Start"), "options_particles").AddComponent<ParticleSystem>();
+		});
+		RunIntoAGate();
+		Assert.False(GameManager.progressFlags["firstTimePonyRunning"]);
+		HashSet<string> shown = Lines("dialogue", 20f);
+		Assert.Contains("MY GAME IS CHALLENGING BUT FAIR", shown);
+		Assert.Contains("JUST SURRENDER YOUR SOUL", shown);
+		EngineHost.Click(GameObject.Find("gameover_back"));
+		Assert.Equal("Start", Current());
+		Assert.True(options.GetComponent<Renderer>().enabled);
+
+		// With lasers off, the second game over after the first run types the hint, the first does not.
+		RunIntoAGate();
+		Assert.Equal(new HashSet<string> { "" }, Lines("dialogue", 5f));
+		RunIntoAGate();
+		Assert.Contains("STOP TRYING AND LOOK ELSEWHERE", Lines("dialogue", 12f));
+
+		ScreenSwitcher.instance.SwitchToScreen("Game");
+		Assert.True(EngineHost.RunUntil(() => Current() == "Success", 4f));
+		ScreenSwitcher.instance.SwitchToScreen("Game");
+		Assert.True(GameObject.Find("RainParticles").GetComponent<ParticleSystem>().isPlaying);
+		Assert.True(EngineHost.RunUntil(() => Current() == "Rage", 4f));
+		Assert.Empty(EngineHost.errors);
+	}
+
+	private static GameObject Enemy(string name, bool glitched)
+	{
+		GameObject enemy = EngineHost.CreatePrefab(null, name);
+		enemy.AddComponent<BoxCollider2D>();
+		enemy.AddComponent<AnimatingEffectSprite>();
+		enemy.AddComponent<ActIIIPonyEnemy>().isGlitchedEnemy = glitched;
+		return enemy;
+	}
+
+	[Fact]
+	public void EnemyWavesCircleThePonyLasersKillThemAndTheGlitchChanceDecidesTheirKind()
+	{
+		EnemySpawner spawner = null;
+		GameObject laser = null, pony = null;
+		LoadPart2(() =>
+		{
+			GameObject screen = Screen("Game");
+			pony = Child(screen, "Pony", -4f, -2f);
+			pony.AddComponent<Pony>();
+			PonyHead head = Child(pony, "head").AddComponent<PonyHead>();
+			laser = Child(head.gameObject, "laser");
+			head.laserAnim = laser.AddComponent<Animator>();
+			laser.AddComponent<BoxCollider2D>().isTrigger = true;
+			spawner = Child(screen, "EnemySpawner").AddComponent<EnemySpawner>();
+			spawner.enemyObject = Enemy("FlyingEnemy", false);
+			spawner.glitchedEnemyObject = Enemy("GlitchedEnemy", true);
+		});
+		GameManager.progressFlags["lasersEnabled"] = true;
+		ScreenSwitcher.instance.SwitchToScreen("Game");
+		Func<List<ActIIIPonyEnemy>> wave = () => GameObject.Find("Game").GetComponentsInChildren<ActIIIPonyEnemy>().ToList();
+		Assert.True(EngineHost.RunUntil(() => wave().Count > 0, 2f));
+		EngineHost.RunFor(1f);
+		List<ActIIIPonyEnemy> first = wave();
+		Assert.InRange(first.Count, 6, 11);
+		Assert.All(first, e => Assert.InRange(Vector2.Distance(e.transform.position, pony.transform.position), 3.3f, 3.6f));
+		Assert.All(first, e => Assert.False(e.isGlitchedEnemy));
+
+		Assert.False(laser.GetComponent<Collider2D>().enabled);
+		EngineHost.KeyDown(KeyCode.X);
+		Assert.True(laser.GetComponent<Collider2D>().enabled);
+		foreach (ActIIIPonyEnemy enemy in first) EngineHost.Trigger2D(laser, enemy.gameObject);
+		Assert.True(GameManager.progressFlags["lasersMusicStarted"]);
+		Assert.All(first, e => Assert.False(e.GetComponent<Collider2D>().enabled));
+		EngineHost.RunFor(0.6f);
+		Assert.All(first, e => Assert.True(e == null));
+		Assert.True(EngineHost.RunUntil(() => wave().Count > 0, 1.5f));
+
+		spawner.Reset();
+		spawner.SetGlitchedSpawnChance(1f);
+		Assert.True(EngineHost.RunUntil(() => wave().Count > 0, 1.5f));
+		Assert.All(wave(), e => Assert.True(e.isGlitchedEnemy));
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void RageScreensCoreFilePortalLeadsToPart3()
+	{
+		RageScreen rage = null;
+		GameObject portal = null;
+		LoadPart2(() =>
+		{
+			GameObject screen = Screen("Rage");
+			rage = Child(screen, "RageScreen").AddComponent<RageScreen>();
+			Child(screen, "RageAnim2").AddComponent<Animation>();
+			GameObject hands = Child(screen, "hands");
+			hands.SetActive(false);
+			EngineHost.Set(rage, "handsAnim", hands);
+			rage.hodgePodge = Child(screen, "hodgepodge");
+			rage.hodgePodge.SetActive(false);
+			rage.smoke1 = Child(screen, "smoke1").AddComponent<ParticleSystem>();
+			rage.smoke2 = Child(screen, "smoke2").AddComponent<ParticleSystem>();
+			Child(null, "ScreenCamera");
+			Child(null, "BackCamera");
+			GameObject.Find("Main Camera").AddComponent<Animation>();
+			Child(screen, "soul_dialogue").AddComponent<TypedText>();
+			portal = Child(screen, "FinalPortal", 3f, 0f);
+			portal.AddComponent<BoxCollider2D>().size = new Vector2(2f, 2f);
+			Child(portal, "anim").AddComponent<Animator>();
+			Child(portal, "Binary").AddComponent<BinaryColumn>();
+			rage.portal = portal.AddComponent<PuzzlePortal>();
+		});
+		ScreenSwitcher.instance.SwitchToScreen("Rage");
+		Assert.Contains("CHEATED", Lines("dialogue", 6f));
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("RageAnim2").GetComponent<Animation>().isPlaying, 4f));
+		// The face-smash animation's event.
+		rage.SendMessage("OnFaceSmash");
+		Assert.True(GameObject.Find("hands") != null);
+		Animator portalAnim = portal.GetComponentInChildren<Animator>();
+		Assert.True(EngineHost.RunUntil(() => portalAnim.triggers.Contains("open"), 20f));
+		Assert.Contains("Take this step with me, " + GameData.playerName, Lines("soul_dialogue", 12f));
+
+		EngineHost.Click(portal);
+		Assert.Contains("corefile_clicked", portalAnim.triggers);
+		Assert.False(portal.GetComponent<Collider2D>().enabled);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "game_PART3", 3f));
+		Assert.True(Time.time > 2.5f);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void FlashbackReturnLeavesOnlyOnceTheFlashbackWasSeen()
+	{
+		LoadPart2(() =>
+		{
+			foreach (string id in new[] { "Flashback", "Flashback2" })
+			{
+				Child(Screen(id), "return").AddComponent<FlashbackReturn>().returnScreen = "Start";
+			}
+		});
+		ScreenSwitcher.instance.SwitchToScreen("Flashback");
+		EngineHost.Frame();
+		Assert.Equal("Flashback", Current());
+		GameManager.progressFlags["flashbackSeen"] = true;
+		ScreenSwitcher.instance.SwitchToScreen("Flashback2");
+		EngineHost.Frame();
+		Assert.Equal("Start", Current());
+	}
+}
