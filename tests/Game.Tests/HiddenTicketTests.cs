@@ -104,11 +104,15 @@ public class HiddenTicketTests
 		VolumeSlider[] sliders = new VolumeSlider[3];
 		EngineHost.Build(() =>
 		{
+			Child(null, "GameManager").AddComponent<GMPart2>();
 			screen = Child(null, "B3_SoundSliders_").AddComponent<SoundSlidersScreen>();
 			heart = Child(screen.gameObject, "heart");
 			wave = Child(screen.gameObject, "soundwave").transform;
 			slidersParent = Child(screen.gameObject, "sliders");
 			reward = Child(screen.gameObject, "reward");
+			reward.AddComponent<TextMesh>().text = "PRINT TICKET";
+			reward.AddComponent<BoxCollider2D>();
+			reward.AddComponent<MenuItem>().optionBox = true;
 			reward.SetActive(false);
 			for (int i = 0; i < 3; i++)
 			{
@@ -140,6 +144,8 @@ public class HiddenTicketTests
 		Assert.True(reward.activeSelf);
 		Assert.True(slidersParent == null);
 		Assert.Equal(1f, wave.localScale.y);
+		EngineHost.Click(reward);
+		Assert.True(Found(8));
 	}
 
 	[Fact]

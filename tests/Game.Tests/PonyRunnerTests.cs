@@ -137,7 +137,7 @@ public class PonyRunnerTests
 		Assert.Empty(EngineHost.errors);
 	}
 
-	private static HashSet<string> Lines(string dialogue, float seconds)
+	internal static HashSet<string> Lines(string dialogue, float seconds)
 	{
 		TextMesh text = GameObject.Find(dialogue).GetComponent<TextMesh>();
 		HashSet<string> shown = new HashSet<string>();
