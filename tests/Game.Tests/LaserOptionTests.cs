@@ -125,6 +125,7 @@ public class LaserOptionTests
 		Assert.True(ponyLive.activeSelf);
 
 		EngineHost.KeyDown(KeyCode.X);
+		Assert.True(laser.GetComponent<Collider2D>().enabled);
 		EngineHost.Trigger2D(laser, chapel[0]);
 		Assert.False(chapel[0].GetComponent<Collider2D>().enabled);
 		Assert.True(GameObject.Find("deathParticles(Clone)").GetComponent<ParticleSystem>().isPlaying);
