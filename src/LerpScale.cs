@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Eases its object's scale toward the one given to ScaleTo, a share of the way each frame.
+/// Eases its object's scale toward the one given to ScaleTo, a share of the way each frame, and
+/// sends OnScaleReached to the object once it gets there.
 /// </summary>
 public class LerpScale : MonoBehaviour
 {
@@ -21,6 +22,15 @@ public class LerpScale : MonoBehaviour
 	{
 		if (!scaling) return;
 		Vector2 scale = Vector2.Lerp(transform.localScale, targetScale, Mathf.Clamp01(speed * Time.deltaTime));
+		if (Vector2.Distance(scale, targetScale) < 0.01f)
+		{
+			scale = targetScale;
+			scaling = false;
+		}
 		transform.localScale = new Vector3(scale.x, scale.y, transform.localScale.z);
+		if (!scaling)
+		{
+			SendMessage("OnScaleReached", SendMessageOptions.DontRequireReceiver);
+		}
 	}
 }
