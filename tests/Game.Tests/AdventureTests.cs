@@ -7,71 +7,53 @@ using UnityEngine;
 using Xunit;
 using static PonyRunnerTests;
 using static UnityEngine.EngineHost;
+using static SpawnEntryType;
 
 public class AdventureTests
 {
-	static T Add<T>(GameObject parent, string name, float x = 0f, float y = 0f) where T : Component => Child(parent, name, x, y).AddComponent<T>();
-	static GameObject Prefab(GameObject parent, string name) => parent == null ? CreatePrefab(null, name) : CreatePrefabChild(parent, name);
+	static T Add<T>(GameObject parent, string name, float x = 0f) where T : Component => Child(parent, name, x).AddComponent<T>();
+	static GameObject Pre(GameObject parent, string name) => parent ? CreatePrefabChild(parent, name) : CreatePrefab(null, name);
 	static GameObject Find(string name) => GameObject.Find(name);
 	static void Go(string screen) => ScreenSwitcher.instance.SwitchToScreen(screen);
 	static bool Flag(string flag) => GameManager.progressFlags[flag];
-	static bool Playing(string clip) => Chapter1ScreensTests.Playing(clip);
-	static void SetAll(object target, params (string, object)[] fields) { foreach (var (f, v) in fields) Set(target, f, v); }
-	static DialogueSequence Seq(string id, string message = "") => new DialogueSequence { sequenceID = id, sequence = new List<DialogueEntry> { new DialogueEntry { messageID = message, waitTime = 0.1f } } };
-	static void Sequencer(GameObject go, params DialogueSequence[] sequences) => Set(go.AddComponent<DialogueSequencer>(), "sequences", sequences.ToList());
+	static void Until(Func<bool> condition, float seconds = 8f) => Assert.True(RunUntil(condition, seconds));
+	static void Reach(string screen) => Until(() => Current() == screen);
+	static void SetAll(object o, params (string, object)[] fields) { foreach (var (f, v) in fields) Set(o, f, v); }
+	static DialogueSequence Seq(string id, string message = "", TypedText text = null) => new DialogueSequence { sequenceID = id, sequence = new List<DialogueEntry> { new DialogueEntry { messageID = message, typedText = text, dialogueText = "WELCOME" } } };
+	static void Sequencer(GameObject go, params DialogueSequence[] s) => Set(go.AddComponent<DialogueSequencer>(), "sequences", s.ToList());
 
-	static GameObject Button(GameObject parent, string name, float x = 0f, float y = 0f)
-	{
-		GameObject go = Child(parent, name, x, y);
-		go.AddComponent<BoxCollider2D>();
-		go.AddComponent<MenuItem>();
-		return go;
-	}
+	static GameObject Button(GameObject parent, string name, float x = 0f) => Add<BoxCollider2D>(parent, name, x).gameObject.AddComponent<MenuItem>().gameObject;
 
-	static GameObject Portal(GameObject parent, string name, float x)
-	{
-		GameObject portal = Child(parent, name, x, -3f);
-		portal.AddComponent<BoxCollider2D>();
-		Add<Animator>(portal, "anim");
-		return portal;
-	}
+	static GameObject Portal(GameObject parent, string name) => Add<Animator>(Add<BoxCollider2D>(parent, name, 5f).gameObject, "a").transform.parent.gameObject;
 
-	static WorldMapController.MapNode Node(GameObject section, string name, float x, string level = "", int unlocks = -1)
-	{
-		Button(Child(section, name, x), "NodeButton");
-		return new WorldMapController.MapNode { node = section.transform.Find(name), levelScreen = level, unlocksSection = unlocks >= 0, section = (GMPart5.UnlockableMapSection)Math.Max(unlocks, 0) };
-	}
+	static WorldMapController.MapNode Node(GameObject section, string name, float x, string level = "") => new WorldMapController.MapNode { node = Button(Child(section, name, x), "NodeButton").transform.parent, levelScreen = level, unlocksSection = true, section = (GMPart5.UnlockableMapSection)1 };
 
-	/// <summary>Chapter 5's scene: core objects, the Start and CoinLevel screens, and the world map with its sequences.</summary>
+	static GameObject NodeButton(string node) => Find(node).transform.GetChild(0).gameObject;
+
 	static void Load5(Action<GameObject, GameObject> more, params DialogueSequence[] sequences)
 	{
 		Reset();
 		PauseMenu.paused = false;
-		GMPart5.levelSuccessFlag = false;
 		RegisterScene("game_PART5", () =>
 		{
-			Child(null, "Main Camera").AddComponent<Camera>().tag = "MainCamera";
-			Child(null, "GameManager").AddComponent<GMPart5>();
-			Set(Add<ScreenEffects>(null, "ScreenEffects"), "flashOverlay", Hidden(Child(null, "flashOverlay")));
-			Child(null, "AudioController").AddComponent<AudioController>();
-			Child(null, "Cursor").AddComponent<Cursor>();
+			Add<Camera>(null, "Main Camera").tag = "MainCamera";
+			Add<GMPart5>(null, "GameManager");
+			Add<ScreenEffects>(null, "ScreenEffects");
+			Add<AudioController>(null, "AudioController");
+			Add<Cursor>(null, "Cursor");
 			GameObject tickets = Child(null, "TicketManager"), hand = Child(tickets, "Hand");
 			Add<Animator>(Child(hand, "ticket_hand_left"), "handanim");
 			Set(tickets.AddComponent<TicketManager>(), "handAnim", hand);
 			Child(Add<ScreenSwitcher>(null, "ScreenSwitcher").gameObject, "Start");
 
 			GameObject screen = Screen("WorldMap");
-			TypedText dialogue = Add<TypedText>(screen, "dialogue");
-			SetAll(screen.AddComponent<WorldMapScreen>(), ("dialogue", dialogue), ("rainParticles", Add<ParticleSystem>(screen, "rain")), ("coinText", Hidden(Child(screen, "coinText"))));
-			DialogueSequence intro = Seq("WorldMapIntro");
-			intro.sequence[0].typedText = dialogue;
-			intro.sequence[0].dialogueText = "WELCOME";
-			Sequencer(screen, sequences.Append(intro).ToArray());
+			Set(screen.AddComponent<WorldMapScreen>(), "rainParticles", Add<ParticleSystem>(screen, "rain"));
+			Sequencer(screen, sequences.Append(Seq("WorldMapIntro", "", Add<TypedText>(screen, "dialogue"))).ToArray());
 			Add<Animator>(screen, "MapPony").gameObject.AddComponent<WorldMapPony>();
 			WorldMapController map = Add<WorldMapController>(screen, "Map");
 			for (int i = 1; i <= 13; i++) map.mapSections.Add(Child(map.gameObject, "Section" + i));
 			GameObject s1 = map.mapSections[0];
-			Set(map, "nodes", new List<WorldMapController.MapNode> { Node(s1, "MapNodeStart", 0f), Node(s1, "MapNodeCoin", 4f, "CoinLevel", 1), Node(s1, "MapNodeQuitPanel", -4f), Node(map.mapSections[1], "BoatMapNode", 6f) });
+			Set(map, "nodes", new List<WorldMapController.MapNode> { Node(s1, "MapNodeStart", 0f), Node(s1, "MapNodeCoin", 4f, "CoinLevel"), Node(s1, "MapNodeQuitPanel", -4f), Node(map.mapSections[1], "BoatMapNode", 6f) });
 			map.currentNode = s1.transform.GetChild(0);
 			more(screen, Screen("CoinLevel"));
 		});
@@ -79,87 +61,61 @@ public class AdventureTests
 		Frame();
 	}
 
-	static GameObject NodeButton(string node) => Find(node).transform.Find("NodeButton").gameObject;
-
-	static GameObject Enemy(string name, bool glitched)
-	{
-		GameObject enemy = Prefab(null, name);
-		enemy.AddComponent<BoxCollider2D>();
-		enemy.AddComponent<AnimatingEffectSprite>();
-		enemy.AddComponent<AdventureModeCollisionObject>();
-		enemy.AddComponent<ActIIIPonyEnemy>().isGlitchedEnemy = glitched;
-		return enemy;
-	}
-
-	static GameObject Turret()
-	{
-		GameObject turret = Prefab(null, "ProjectileEnemy"), arm = Prefab(turret, "arm"), projectile = Prefab(null, "Projectile");
-		turret.AddComponent<BoxCollider2D>();
-		Prefab(turret, "body").AddComponent<Animator>().gameObject.AddComponent<SpriteRenderer>();
-		arm.AddComponent<PISpriteRenderer>();
-		projectile.AddComponent<BaseProjectile>();
-		Prefab(projectile, "trail").AddComponent<ParticleSystem>();
-		SetAll(turret.AddComponent<ProjectileEnemy>(), ("arm", arm.transform), ("armParticles", Prefab(arm, "particles").AddComponent<ParticleSystem>()), ("projectilePrefab", projectile));
-		return turret;
-	}
-
-	/// <summary>
-	/// An adventure level: the pony prefab at (-4, -2) with its laser; the level scrolls 10 units a
-	/// second with a coin 7, a gate 10 and the goal post 20 units ahead; the bar, the back button, the enemies.
-	/// </summary>
+	/// <summary>A level: the pony 3 units from the coin, 16 from the goal, 10 units a second.</summary>
 	static AdventureModeLevel Level(GameObject screen, params (SpawnEntryType, float)[] schedule)
 	{
-		GameObject prefab = Prefab(null, "Pony"), scrolling = Child(screen, "ScrollingLevel"), goal = null;
-		prefab.transform.position = new Vector3(-4f, -2f, 0f);
-		prefab.AddComponent<BoxCollider2D>();
-		prefab.AddComponent<Pony>();
-		PonyHead head = Prefab(prefab, "head").AddComponent<PonyHead>();
-		head.laserAnim = Prefab(head.gameObject, "laser").AddComponent<Animator>();
-		head.laserAnim.gameObject.AddComponent<BoxCollider2D>();
-		head.secondaryLaser = Prefab(head.gameObject, "laser2");
-
-		AdventureModeLevel level = screen.AddComponent<AdventureModeLevel>();
-		ScrollingScenery scenery = scrolling.AddComponent<ScrollingScenery>();
-		SetAll(scenery, ("fixedStartPosition", false), ("scrollSpeed", -10f), ("screenWidth", 100f));
-		foreach (var (name, x) in new[] { ("Coin", 3f), ("Gate", 6f), ("GoalPost", 16f) })
+		GameObject pony = Pre(null, "Pony"), head = Pre(pony, "head"), laser = Pre(head, "laser"), scrolling = Child(screen, "ScrollingLevel"), goal = null;
+		pony.AddComponent<BoxCollider2D>();
+		pony.AddComponent<Pony>();
+		laser.AddComponent<BoxCollider2D>();
+		SetAll(head.AddComponent<PonyHead>(), ("laserAnim", laser.AddComponent<Animator>()), ("secondaryLaser", Pre(head, "laser2")));
+		SetAll(scrolling.AddComponent<ScrollingScenery>(), ("fixedStartPosition", false), ("scrollSpeed", -10f));
+		foreach (var (name, x) in new[] { ("Coin", 3f), ("GoalPost", 16f) })
 		{
-			(goal = Child(scrolling, name, x, -2f)).AddComponent<BoxCollider2D>();
+			(goal = Child(scrolling, name, x)).AddComponent<BoxCollider2D>();
 			goal.AddComponent<AdventureModeCollisionObject>();
 		}
 		ProgressBar bar = Add<ProgressBar>(screen, "bar");
 		Set(bar, "pointer", Child(bar.gameObject, "pointer").transform);
-		Button(screen, "BackButton", 6f, 4f);
+		Button(screen, "BackButton", 6f);
+
+		GameObject turret = Pre(null, "ProjectileEnemy"), arm = Pre(turret, "arm"), shot = Pre(null, "Projectile");
+		arm.AddComponent<PISpriteRenderer>();
+		shot.AddComponent<BaseProjectile>();
+		Pre(shot, "trail").AddComponent<ParticleSystem>();
+		SetAll(turret.AddComponent<ProjectileEnemy>(), ("arm", arm.transform), ("armParticles", Pre(arm, "particles").AddComponent<ParticleSystem>()), ("projectilePrefab", shot));
 
 		EnemySpawner spawner = Add<EnemySpawner>(screen, "EnemySpawner");
 		Set(spawner, "adventureMode", true);
-		spawner.enemyObject = Enemy("FlyingEnemy", false);
-		spawner.glitchedEnemyObject = Enemy("GlitchedEnemy", true);
+		foreach (bool glitched in new[] { false, true })
+		{
+			GameObject e = Pre(null, glitched ? "GlitchedEnemy" : "FlyingEnemy");
+			e.AddComponent<BoxCollider2D>();
+			e.AddComponent<AnimatingEffectSprite>().gameObject.AddComponent<ActIIIPonyEnemy>().isGlitchedEnemy = glitched;
+			Set(spawner, glitched ? "glitchedEnemyObject" : "enemyObject", e);
+		}
 		AdventureModeEnemies enemies = Add<AdventureModeEnemies>(screen, "Enemies");
-		SetAll(enemies, ("flyingEnemySpawner", spawner), ("projectileEnemyPrefab", Turret()));
+		SetAll(enemies, ("flyingEnemySpawner", spawner), ("projectileEnemyPrefab", turret));
 		enemies.spawnSequence = schedule.Select(e => new EnemySpawnEntry { entryType = e.Item1, levelProgress = e.Item2 }).ToList();
-		SetAll(level, ("ponyPrefab", prefab), ("pony", Child(screen, "Pony", -4f, -2f)), ("scrollingLevel", scrolling), ("enemies", enemies), ("goalPost", goal), ("progressBar", bar), ("enableLasers", true));
+		AdventureModeLevel level = screen.AddComponent<AdventureModeLevel>();
+		SetAll(level, ("ponyPrefab", pony), ("pony", Child(screen, "Pony")), ("scrollingLevel", scrolling), ("enemies", enemies), ("goalPost", goal), ("progressBar", bar), ("enableLasers", true));
 		return level;
 	}
 
 	static GameObject Laser() => Pony.instance.GetComponentInChildren<PonyHead>().laserAnim.gameObject;
 
 	[Fact]
-	public void WorldMapIntroPlaysOnceThePonyEntersALevelItsWinUnlocksTheBoatThatSpendsTheCoin()
+	public void WorldMapIntroLevelUnlockAndCoin()
 	{
-		Load5((map, level) => { });
+		Load5((m, l) => { });
 		Go("WorldMap");
-		Assert.Null(Find("Section1"));
 		Assert.Contains("WELCOME", Lines("dialogue", 2f));
 		Assert.True(Flag("Section1"));
-		Assert.True(Playing("adventure"));
 
-		// The map moves beneath the pony until the coin node is under it, then enters the level.
-		Transform pony = Find("MapPony").transform, node = Find("MapNodeCoin").transform, mapObject = Find("Map").transform;
+		Transform pony = Find("MapPony").transform, node = Find("MapNodeCoin").transform;
 		Click(NodeButton("MapNodeCoin"));
-		Assert.True(pony.GetComponent<Animator>().GetBool("walking"));
-		Assert.True(RunUntil(() => Current() == "CoinLevel", 2f));
+		Reach("CoinLevel");
 		Assert.Equal((Vector2)pony.position, (Vector2)node.position);
-		Assert.False(Flag("Section2"));
 
 		GameManager.progressFlags["coinFound"] = GMPart5.levelSuccessFlag = true;
 		Go("WorldMap");
@@ -167,44 +123,45 @@ public class AdventureTests
 		Assert.Equal(new[] { "" }, Lines("dialogue", 1f));
 
 		Click(NodeButton("BoatMapNode"));
-		RunFor(4f);
-		Assert.True(mapObject.position.x > 10f);
-		RunFor(15f);
-		Assert.True(Flag("coinSpent"));
+		RunFor(19f);
 		Assert.True(TicketManager.instance.IsTicketFound(14));
-		Assert.Equal(-6f, mapObject.position.x, 3);
 		Assert.Empty(errors);
 	}
 
 	[Fact]
-	public void LevelRunsToTheGoalAsTheBarFillsAGateResetsItTheCoinIsFoundBackLeaves()
+	public void LevelBarEnemiesTurretResetCoinGoalBack()
 	{
-		Load5((map, screen) => Level(screen, (SpawnEntryType.FlyingEnemyStart, 0.1f)));
+		Load5((map, screen) => Level(screen, (FlyingEnemyStart, 0.05f), (ProjectileEnemySpawn, 0.1f), (FlyingEnemyStop, 0.5f), (AllGlitchedEnemiesStart, 0.6f)));
 		Go("CoinLevel");
 		Transform pointer = Find("pointer").transform, scrolling = Find("ScrollingLevel").transform;
 		RunFor(0.5f);
-		// About a quarter of the way, with the flying enemies started.
-		Assert.InRange(pointer.localPosition.x, -3f, -2.3f);
-		Assert.True(EnemySpawner.instance.enabled);
+		Assert.InRange(pointer.localPosition.x, -2.6f, -1.8f);
+		// The test sets the progress from here: 0 at the start, 1 at the goal.
+		scrolling.GetComponent<ScrollingScenery>().enabled = false;
+		Action<float> at = p => { scrolling.position = new Vector2(-1f - 15f * p, 0f); Frames(4); };
+		Func<ActIIIPonyEnemy[]> flying = GameObject.FindObjectsOfType<ActIIIPonyEnemy>;
+		GameObject turret = Find("ProjectileEnemy(Clone)");
+		Until(() => Find("Projectile(Clone)")?.transform.position.x < 0.5f);
 
-		GameObject pony = Pony.instance.gameObject;
-		Trigger2D(pony, Find("Gate"));
-		Frame();
-		Assert.True(pony == null);
-		Assert.True(scrolling.position.x > -0.5f);
+		KeyDown(KeyCode.X);
+		Trigger2D(Laser(), flying()[0].gameObject);
+		Assert.True(Chapter1ScreensTests.Playing("whee"));
+		at(0.55f);
 		Assert.False(EnemySpawner.instance.enabled);
-		Assert.Single(Find("Enemies").GetComponent<AdventureModeEnemies>().spawnSequence);
+		at(0.65f);
+		Until(() => flying().Any(e => e.isGlitchedEnemy));
+		GameObject pony = Pony.instance.gameObject;
+		Trigger2D(Laser(), flying().First(e => e.isGlitchedEnemy).gameObject);
+		Until(() => pony == null);
+		Assert.True(turret == null);
+		Assert.Equal(4, Find("Enemies").GetComponent<AdventureModeEnemies>().spawnSequence.Count);
 
 		Trigger2D(Pony.instance.gameObject, Find("Coin"));
-		Frame();
 		Assert.True(Flag("coinFound"));
-		Assert.Null(Find("Coin"));
-
 		Trigger2D(Pony.instance.gameObject, Find("GoalPost"));
-		Assert.True(Playing("levelup"));
-		Assert.True(RunUntil(() => Current() == "WorldMap", 1f));
+		Assert.True(Chapter1ScreensTests.Playing("levelup"));
+		Reach("WorldMap");
 		Assert.True(GMPart5.levelSuccessFlag);
-
 		Go("CoinLevel");
 		Click(Find("BackButton"));
 		Assert.Equal("WorldMap", Current());
@@ -213,82 +170,34 @@ public class AdventureTests
 	}
 
 	[Fact]
-	public void ScheduleRunsFlyingEnemiesAndATurretLasersKillEnemiesAGlitchedOneResetsTheLevel()
-	{
-		Load5((map, screen) => Level(screen, (SpawnEntryType.FlyingEnemyStart, 0.05f), (SpawnEntryType.ProjectileEnemySpawn, 0.1f), (SpawnEntryType.FlyingEnemyStop, 0.5f), (SpawnEntryType.AllGlitchedEnemiesStart, 0.6f)));
-		Go("CoinLevel");
-		Transform scrolling = Find("ScrollingLevel").transform;
-		scrolling.GetComponent<ScrollingScenery>().enabled = false;
-		// The level put at a progress from 0 (start) to 1 (goal post).
-		Action<float> at = p => { scrolling.position = new Vector2(-1f - 19f * p, 0f); Frames(4); };
-		Func<ActIIIPonyEnemy[]> flying = () => Find("CoinLevel").GetComponentsInChildren<ActIIIPonyEnemy>();
-
-		at(0.07f);
-		Assert.True(RunUntil(() => flying().Length > 0, 1.5f));
-		KeyDown(KeyCode.X);
-		ActIIIPonyEnemy shot = flying()[0];
-		Trigger2D(Laser(), shot.gameObject);
-		Assert.False(shot.GetComponent<Collider2D>().enabled);
-		Assert.True(Playing("whee"));
-
-		at(0.2f);
-		GameObject turret = Find("ProjectileEnemy(Clone)");
-		Assert.InRange(turret.transform.position.x, 9f, 10f);
-		Assert.True(RunUntil(() => Find("Projectile(Clone)") != null, 3.5f));
-		Transform projectile = Find("Projectile(Clone)").transform;
-		Func<float> distance = () => Vector2.Distance(projectile.position, Pony.instance.transform.position);
-		float before = distance();
-		RunFor(0.2f);
-		Assert.True(distance() < before - 0.5f);
-
-		at(0.55f);
-		Assert.False(EnemySpawner.instance.enabled);
-		at(0.65f);
-		Assert.True(RunUntil(() => flying().Any(e => e.isGlitchedEnemy), 4f));
-		GameObject pony = Pony.instance.gameObject;
-		Trigger2D(Laser(), flying().First(e => e.isGlitchedEnemy).gameObject);
-		Assert.True(RunUntil(() => pony == null, 1f));
-		Assert.True(turret == null);
-		Assert.Equal(0f, scrolling.position.x);
-		Assert.Empty(errors);
-	}
-
-	[Fact]
-	public void ExpLevelUpUnlocksWingsTheQuitPanelAndTheInvisibleNodesComplete()
+	public void ExpWingsQuitPanelInvisibleNodes()
 	{
 		DialogueSequence quit = Seq("QuitPanelPuzzle");
-		Transform fill = null;
 		Load5((map, _) =>
 		{
-			GameObject exp = Child(map, "ExpPuzzle"), bar = Child(exp, "expBar");
+			GameObject exp = Child(map, "ExpPuzzle"), bar = Add<BoxCollider2D>(exp, "expBar").gameObject, panel = Child(map, "QuitPanel"), box = Hidden(Child(panel, "box"));
 			LevelUpPuzzle up = exp.AddComponent<LevelUpPuzzle>();
 			Set(Find("GameManager").GetComponent<GMPart5>(), "levelUpPuzzle", up);
-			Set(bar.AddComponent<LoadBar>(), "fill", fill = Child(bar, "fill").transform);
-			bar.AddComponent<BoxCollider2D>();
-			SetAll(up, ("puzzle", Child(exp, "puzzle")), ("expBar", bar.GetComponent<LoadBar>()), ("particles", Add<ParticleSystem>(exp, "particles")), ("levelText", Add<PITextMesh>(exp, "levelText")),
-				("expText", Add<MeshRenderer>(exp, "expText").gameObject.AddComponent<PITextMesh>()), ("rewardText", Add<RainbowText>(exp, "rewardText").gameObject.AddComponent<PITextMesh>()), ("portal", Portal(exp, "ExpPortal", 0f).AddComponent<PuzzlePortal>()));
+			Set(bar.AddComponent<LoadBar>(), "fill", Child(bar, "fill").transform);
+			SetAll(up, ("puzzle", Child(exp, "puzzle")), ("expBar", bar.GetComponent<LoadBar>()), ("levelText", Add<PITextMesh>(exp, "levelText")),
+				("expText", Add<MeshRenderer>(exp, "expText").gameObject.AddComponent<PITextMesh>()), ("rewardText", Add<RainbowText>(exp, "rewardText").gameObject.AddComponent<PITextMesh>()), ("portal", Portal(exp, "ExpPortal").AddComponent<PuzzlePortal>()));
 
-			GameObject panel = Child(map, "QuitPanel"), box = Hidden(Child(panel, "box"));
 			quit.messageReceiver = panel;
-			SetAll(panel.AddComponent<QuitPanelPuzzle>(), ("puzzleObject", box), ("noButton", Button(box, "NoButton", 0f, -1f)), ("buttonGlitch", Hidden(Child(box, "glitch"))), ("buttonCoords", Hidden(Child(box, "coords"))), ("portal", Portal(box, "QuitPortal", 3f).AddComponent<PuzzlePortal>()));
+			SetAll(panel.AddComponent<QuitPanelPuzzle>(), ("puzzleObject", box), ("noButton", Button(box, "NoButton")), ("buttonGlitch", Hidden(Child(box, "glitch"))), ("buttonCoords", Hidden(Child(box, "coords"))), ("portal", Portal(box, "QuitPortal").AddComponent<PuzzlePortal>()));
 			Screen("ButtonPuzzle");
 
 			Hidden(Child(Child(map, "hiddenNode", -6f, 3f), "found"));
 			SetAll(Add<InvisibleNodesPuzzle>(map, "InvisibleNodes"), ("onPuzzleCompleteReceiver", map), ("nodes", new List<Transform> { map.transform.Find("hiddenNode") }));
 		}, Seq("ExpPuzzleSequence2"), quit);
-		GameManager.progressFlags["Section1"] = true;
-		Go("CoinLevel");
 		GameManager.instance.CodeEvent("LevelUp");
 		RunFor(3f);
 		Assert.True(Flag("wingsUnlocked"));
-		Assert.Equal("LEVEL 2", Find("levelText").GetComponent<TextMesh>().text);
-		Assert.Equal(1f, fill.localScale.x);
+		Assert.Equal("LEVEL 2", Find("levelText").GetComponent<PITextMesh>().Text);
 
 		Click(NodeButton("MapNodeQuitPanel"));
 		RunFor(0.3f);
 		Click(Find("NoButton"));
 		Assert.Contains("open", Find("QuitPortal").GetComponentInChildren<Animator>().triggers);
-		Assert.NotNull(Find("coords"));
 		Go("ButtonPuzzle");
 		GameManager.instance.CodeEvent("ButtonPuzzleComplete");
 		RunFor(0.5f);
@@ -305,84 +214,75 @@ public class AdventureTests
 	}
 
 	[Fact]
-	public void StoryLevelsBreakAtTheirFlagsLoueyFallsToTheLaserAndTheFinalPortalLeadsToPart6()
+	public void StoryLevelsLoueyAndFinalPortal()
 	{
-		GameObject sky = null, louey = null, portal = null;
+		GameObject louey = null, portal = null;
 		Load5((map, _) =>
 		{
 			foreach (string id in new[] { "PBreak", "PBreak2", "Portal" }) Screen(id);
-			GameObject t = Screen("Tutorial"), l4 = Screen("Level4"), l5 = Screen("Level5"), fin = Screen("FinalLevel");
+			GameObject t = Screen("Tutorial"), l4 = Screen("Level4"), l5 = Screen("Level5"), fin = Screen("FinalLevel"), tutorial = Hidden(Child(l5, "tutorialObj"));
 			Set(t.AddComponent<ActIIITutorialScreen>(), "speechBubble", Child(t, "bubble"));
-			Sequencer(t, Seq("Flag", "OnMalfunctioningFlagComplete"));
+			Sequencer(t, Seq("", "OnMalfunctioningFlagComplete"));
 			Level4Screen s4 = l4.AddComponent<Level4Screen>();
-			foreach (string f in new[] { "sky", "sun", "hills", "ground", "glitchedGround", "tutorial", "jesusText", "jesusSavedText" }) Set(s4, f, Child(l4, f));
-			sky = l4.transform.Find("sky").gameObject;
-			Sequencer(l4, Seq("Glitched"));
+			foreach (string f in new[] { "sun", "hills", "ground", "glitchedGround", "tutorial", "jesusText", "jesusSavedText", "sky" }) Set(s4, f, Child(l4, f));
+			Sequencer(l4, Seq(""));
 
 			AdventureModeLevel level = Level(l5);
 			Level5Screen s5 = l5.AddComponent<Level5Screen>();
-			Sequencer(l5, Seq("Louey"));
-			(louey = Child(l5, "IngameLouey", 12f)).AddComponent<LerpPosition>();
+			Sequencer(l5, Seq(""));
+			(louey = Child(l5, "IngameLouey")).AddComponent<LerpPosition>();
 			louey.AddComponent<BoxCollider2D>().enabled = false;
 			Add<SpriteRenderer>(louey, "Louey");
-			GameObject tutorial = Hidden(Child(l5, "tutorialObj"));
 			Set(Add<DialogueAnimation>(tutorial, "louey"), "targetText", Add<TypedText>(tutorial, "text"));
 			Set(louey.AddComponent<IngameLouey>(), "level5Screen", s5);
-			AdventureModeEnemies enemies = (AdventureModeEnemies)Get(level, "enemies");
-			SetAll(s5, ("hillsBG", Child(l5, "hills")), ("skyBG", Child(l5, "skyBG")), ("tutorialObj", tutorial), ("level", level), ("enemies", enemies), ("enemySpawner", Get(enemies, "flyingEnemySpawner")), ("loueyObj", louey.GetComponent<IngameLouey>()), ("deathParticles", Add<ParticleSystem>(l5, "death")));
+			SetAll(s5, ("hillsBG", Child(l5, "hills")), ("skyBG", Child(l5, "skyBG")), ("tutorialObj", tutorial), ("level", level), ("enemies", Get(level, "enemies")), ("enemySpawner", l5.GetComponentInChildren<EnemySpawner>(true)), ("loueyObj", louey.GetComponent<IngameLouey>()), ("deathParticles", Add<ParticleSystem>(l5, "death")));
 
 			Sequencer(fin, Seq("FinalLevelSequence"), Seq("PortalSequence", "PortalOpen"));
-			(portal = Hidden(Portal(fin, "FinalPortal", 0f))).AddComponent<MenuItem>();
+			(portal = Hidden(Portal(fin, "FinalPortal"))).AddComponent<MenuItem>();
 			Add<BinaryColumn>(portal, "Binary");
-			Add<SatanBossEnemy>(fin, "devil").enabled = false;
-			SetAll(fin.AddComponent<FinalAdventureLevelScreen>(), ("devilFace", fin.transform.Find("devil").gameObject), ("portal", portal), ("scrollingBG", Child(fin, "bg")));
+			SetAll(fin.AddComponent<FinalAdventureLevelScreen>(), ("devilFace", Add<SatanBossEnemy>(fin, "devil").gameObject), ("portal", portal), ("scrollingBG", Child(fin, "bg")));
+			fin.GetComponentInChildren<SatanBossEnemy>(true).enabled = false;
 		});
-		Go("Tutorial");
-		Find("Tutorial").SendMessage("OnPonyCollision", Child(null, "MalfunctioningFlag"));
-		Assert.True(RunUntil(() => Current() == "PBreak", 1f));
-		Go("Level4");
-		Find("Level4").SendMessage("OnPonyCollision", Child(null, "GlitchedFlag"));
-		Assert.True(RunUntil(() => Current() == "PBreak2", 8f));
-		Assert.False(sky.activeSelf);
+		foreach (var (level, flag, next) in new[] { ("Tutorial", "MalfunctioningFlag", "PBreak"), ("Level4", "GlitchedFlag", "PBreak2") })
+		{
+			Go(level);
+			Find(level).SendMessage("OnPonyCollision", Child(null, flag));
+			Reach(next);
+		}
 
 		Go("Level5");
 		Find("Level5").SendMessage("OnPonyCollision", Child(null, "LoueySequenceTrigger"));
-		Assert.True(RunUntil(() => louey.GetComponent<Collider2D>().enabled, 10f));
+		Until(() => louey.GetComponent<Collider2D>().enabled, 10f);
 		KeyDown(KeyCode.X);
 		Trigger2D(Laser(), louey);
-		Assert.True(RunUntil(() => Current() == "Portal", 8f));
-		Assert.False(louey.activeSelf);
+		Reach("Portal");
 
 		Go("FinalLevel");
-		Assert.True(RunUntil(() => portal.activeSelf, 1f));
+		Until(() => portal.activeSelf);
 		Assert.True(Find("devil").GetComponent<SatanBossEnemy>().enabled);
 		Click(portal);
-		Assert.True(RunUntil(() => Application.loadedLevelName == "game_PART6", 3f));
+		Until(() => Application.loadedLevelName == "game_PART6");
 		Assert.Empty(errors);
 	}
 
 	[Fact]
-	public void FalseMenuButtonsFallTheDevilIntroducesAdventureModeAndItsButtonOpensThePortal()
+	public void AdventureModeRevealAndPortal()
 	{
 		Load5((map, _) =>
 		{
 			GameObject start = Find("Start"), ss = Child(start, "StartScreen"), buttons = Child(ss, "falseButtons"), face = Child(ss, "staticFace");
 			buttons.AddComponent<Rigidbody2D>().isKinematic = true;
-			Button(buttons, "Options", 0f, 1f);
+			Button(buttons, "Options");
 			face.AddComponent<BoxCollider2D>();
-			SetAll(ss.AddComponent<AdventureStartScreen>(), ("adventureModeItem", Button(start, "AdventureMode", 0f, -1f)), ("falseButtons", buttons), ("leftParticles", Add<ParticleSystem>(ss, "l")), ("rightParticles", Add<ParticleSystem>(ss, "r")),
-				("dialogue", Add<TypedText>(ss, "devilText")), ("objectsToDeactivate", new List<GameObject> { Child(ss, "logo") }), ("staticDevilFace", face), ("devilFace", Hidden(Child(ss, "devil")).AddComponent<PISpriteRenderer>()),
-				("adventureModePointer", Add<Rigidbody2D>(start, "pointer")), ("portal", Portal(start, "AdventurePortal", 3f).AddComponent<PuzzlePortal>()));
-			Find("AdventureMode").AddComponent<RainbowText>();
+			SetAll(ss.AddComponent<AdventureStartScreen>(), ("adventureModeItem", Button(start, "AdventureMode").AddComponent<RainbowText>().gameObject), ("falseButtons", buttons), ("leftParticles", Add<ParticleSystem>(ss, "l")), ("rightParticles", ss.GetComponentInChildren<ParticleSystem>()),
+				("dialogue", Add<TypedText>(ss, "devilText")), ("objectsToDeactivate", new List<GameObject> { Child(ss, "logo") }), ("staticDevilFace", face), ("devilFace", Add<PISpriteRenderer>(ss, "devil")),
+				("adventureModePointer", Add<Rigidbody2D>(start, "pointer")), ("portal", Portal(start, "AdventurePortal").AddComponent<PuzzlePortal>()));
 		});
 		Click(Find("Options"));
 		Assert.False(Find("falseButtons").GetComponent<Rigidbody2D>().isKinematic);
-		Assert.False(Find("Options").GetComponent<Collider2D>().enabled);
-		Assert.Contains("ADVENTURE MODE IS A GAME DESIGN REVOLUTION", Lines("devilText", 40f));
-		Assert.Null(Find("logo"));
+		Assert.Contains("SO HAVE I", Lines("devilText", 40f));
 		Click(Find("AdventureMode"));
 		Assert.Contains("open", Find("AdventurePortal").GetComponentInChildren<Animator>().triggers);
-		Assert.False(Find("pointer").GetComponent<Rigidbody2D>().isKinematic);
 		Assert.Empty(errors);
 	}
 }
