@@ -124,7 +124,7 @@ public class AdventureTests
 
 		Click(NodeButton("BoatMapNode"));
 		RunFor(19f);
-		Assert.True(TicketManager.instance.IsTicketFound(14));
+		Assert.True(Flag("coinSpent"));
 		Assert.Empty(errors);
 	}
 
