@@ -23,7 +23,8 @@ public class AchievementManager : MonoBehaviour
 		ACH_TICKETS_5,
 		ACH_SECRET_1,
 		ACH_SECRET_2,
-		ACH_SECRET_3
+		ACH_SECRET_3,
+		ACH_SECRET_4
 	}
 
 	public static AchievementManager instance;
