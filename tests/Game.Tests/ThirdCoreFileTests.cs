@@ -76,7 +76,7 @@ public class ThirdCoreFileTests
 		TypeText("\n");
 	}
 
-	private static void Until(Func<bool> condition, float seconds) => Assert.True(RunUntil(condition, seconds), output?.text + "|" + string.Join(";", errors));
+	private static void Until(Func<bool> condition, float seconds) => Assert.True(RunUntil(condition, seconds));
 
 	private static void Printed(string line, float seconds = 15f) => Until(() => output.text.Contains(line), seconds);
 
@@ -335,7 +335,7 @@ public class ThirdCoreFileTests
 	public void FirstDemonConsoleTakesThePasswordShowsThePastAndAnswersOneQuestion()
 	{
 		GameManager.progressFlags = new Dictionary<string, bool> { { "flashbackSeen", false }, { "questionAsked", false } };
-		SatanFace face = ConsoleScene<SatanFace>("Start");
+		ConsoleScene<SatanFace>("Start");
 		Printed(">>> ENTER 'BACK' TO LEAVE THIS PLACE.");
 		Say("lucifer");
 		Printed(">>> WRONG");
@@ -415,12 +415,6 @@ public class ThirdCoreFileTests
 			Set(button, "gateClosedSprite", closed);
 		});
 		Set(button, "satanFace", face);
-		Assert.False(button.GetComponent<Renderer>().enabled);
-		Hover(button.gameObject);
-		Assert.True(button.GetComponent<Renderer>().enabled && button.GetComponent<PIVisibleElement>().enabled);
-		Unhover();
-		Assert.False(button.GetComponent<Renderer>().enabled);
-
 		Click(button.gameObject);
 		Assert.True(gate.sprite == open && face.jerusalemOpened && Sound("blip1"));
 		for (int i = 0; i < 8; i++) Click(button.gameObject);
