@@ -28,7 +28,7 @@ public class PonyHead : MonoBehaviour
 		if (PauseMenu.paused)
 			return;
 
-		bool shoot = lasersEnabled && (Input.GetMouseButton(1) || Input.GetKey(KeyCode.X));
+		bool shoot = lasersEnabled && InputManager.GetShootButton();
 		laserAnim.GetComponent<Collider2D>().enabled = shoot;
 		if (shoot != lasering)
 		{
