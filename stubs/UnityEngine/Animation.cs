@@ -24,6 +24,8 @@ namespace UnityEngine
 		public void Play(string stateName) { playedState = stateName; }
 		public void Play(string stateName, int layer) { playedState = stateName; }
 		public void Play(string stateName, int layer, float normalizedTime) { playedState = stateName; }
+		/// <summary>Binds the animated objects anew; nothing is bound in the stand-in.</summary>
+		public void Rebind() { }
 	}
 
 	public class AnimationClip : Object

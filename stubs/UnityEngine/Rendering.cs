@@ -99,6 +99,12 @@ namespace UnityEngine
 		public TextAnchor anchor;
 	}
 
+	/// <summary>A light: keeps its colour; nothing is lit.</summary>
+	public class Light : Behaviour
+	{
+		public Color color = Color.white;
+	}
+
 	/// <summary>An orthographic camera: screen pixels map onto the world around its position.</summary>
 	public class Camera : Behaviour
 	{
