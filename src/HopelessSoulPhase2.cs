@@ -108,13 +108,11 @@ public class HopelessSoulPhase2 : HopelessSoulBoss {
 		switch(state) {
 			case State.SideShootingAttack:
 				this.anim.SetBool("sideshooting", true);
+				this.sideAttackStartTime = Time.timeSinceLevelLoad;
 				break;
 			
 			case State.VoidZoneAttack:
 				this.MoveToPosition(new Vector2(DEFAULT_X, 0), 3f);
-				// The side attack's start time is stamped on entering the void zone state, so the
-				// side sweep's t counts from there.
-				this.sideAttackStartTime = Time.timeSinceLevelLoad;
 				break;
 		}
 

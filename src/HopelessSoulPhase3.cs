@@ -62,10 +62,8 @@ public class HopelessSoulPhase3 : HopelessSoulBoss {
 		this.UpdateState(this.currentState);
 		
 		this.transform.position = Vector3.Lerp(this.transform.position, intendedPosition3D, Time.deltaTime * moveSpeed);
-		// The snap test and snap use the inherited 2D intendedPosition rather than
-		// intendedPosition3D.
-		if (Vector3.Distance(this.transform.position, this.intendedPosition) < 0.1f) {
-			this.transform.position = this.intendedPosition;
+		if (Vector3.Distance(this.transform.position, this.intendedPosition3D) < 0.1f) {
+			this.transform.position = this.intendedPosition3D;
 		}
 
 		float healthBarWidth = (float)19.8 * (this.health / MAX_HEALTH);
