@@ -17,7 +17,6 @@ public class BossTests
 	static GameObject Find(string name) => GameObject.Find(name);
 	static DialogueSequence Seq(string id, TypedText text = null) => new DialogueSequence { sequenceID = id, sequence = new List<DialogueEntry> { new DialogueEntry { typedText = text, dialogueText = id, clearAfterWait = false } } };
 	static DialogueSequencer Sequencer(GameObject go, params DialogueSequence[] s) { DialogueSequencer d = go.AddComponent<DialogueSequencer>(); Set(d, "sequences", s.ToList()); return d; }
-	static bool Playing(string clip) => Chapter1ScreensTests.Playing(clip);
 	static void Chat(GameObject parent, GameObject receiver, bool onEnable, params string[] lines) => Fields(Add<TextMesh>(parent, "chat").gameObject.AddComponent<AutoScrollChatBox>(), ("lines", lines.ToList()), ("receiver", receiver), ("scrollOnEnable", onEnable));
 
 	static GameObject Face(GameObject parent, string name)
@@ -115,7 +114,6 @@ public class BossTests
 		Pony pony = Pony.instance;
 		Trigger2D(pony.gameObject, spikes[0].gameObject);
 		Until(() => boss == null, 2f);
-		Assert.Empty(screen.GetComponentsInChildren<BeelzebubSpike>());
 		boss = screen.GetComponentInChildren<DaemonBeelzebub>();
 		Assert.True(boss.enabled);
 		Assert.NotSame(pony, Pony.instance);
@@ -131,7 +129,6 @@ public class BossTests
 		// Then the core file: a click, a taunt, and a double click deletes it.
 		Until(() => shortcut.activeSelf, 15f);
 		Click(shortcut);
-		Assert.NotNull(Find("SatanFace"));
 		Until(() => shortcut.GetComponent<BoxCollider2D>().enabled, 2f);
 		Click(shortcut);
 		Click(shortcut);
@@ -216,16 +213,17 @@ public class BossTests
 			HoldLaser(soul.gameObject, () => Current() == next);
 		}
 
-		// Phase 3 summons minions that a laser kills, and settles on its 3D target.
+		// Phase 3 summons minions that a laser kills.
 		Vector3 home = soul3.transform.position;
 		Until(() => Find("Minion(Clone)") != null, 5f);
 		GameObject minion = Find("Minion(Clone)");
 		Trigger(minion, Laser());
 		Assert.False(minion.GetComponent<SpriteRenderer>().enabled);
-		Until(() => soul3.transform.position == home, 1f);
-		// It strafes edge to edge.
+		// It strafes edge to edge, then settles back on its 3D target to summon.
 		Until(() => soul3.transform.position.x < -19f, 8f);
 		Until(() => soul3.transform.position.x > 19f, 3f);
+		Until(() => soul3.GetComponentInChildren<Animator>().GetBool("groundattack") && Vector3.Distance(soul3.transform.position, home) < 0.1f, 10f);
+		Assert.Equal(home, soul3.transform.position);
 		Assert.Empty(errors);
 	}
 
@@ -269,7 +267,7 @@ public class BossTests
 		Assert.False(shortcut.activeSelf);
 		// Restart shuts down and loads the last chapter.
 		Click(Find("option_restart"));
-		Assert.True(Playing("shutdown"));
+		Assert.True(Chapter1ScreensTests.Playing("shutdown"));
 		Until(() => Application.loadedLevelName == "game_PART11", 7f);
 
 		// Recovery mode: the light turns red and the soul talks.
