@@ -147,7 +147,7 @@ public class Chapter1Tests
 		Assert.True(TicketManager.instance.CheckFindTicket(5));
 		Assert.False(TicketManager.instance.CheckFindTicket(5));
 		Assert.Equal(1, SaveManager.GetNumTickets());
-		Assert.Contains(AudioController.Instance.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "ticket");
+		Assert.True(Chapter1ScreensTests.Playing("ticket"));
 
 		EngineHost.RunFor(1.8f);
 		Assert.True(GameObject.Find("Hand").activeSelf);

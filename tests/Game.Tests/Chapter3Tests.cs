@@ -297,7 +297,7 @@ public class Chapter3Tests : IDisposable
 			Assert.True(onKeys);
 			Assert.True(keyboard.gameObject.activeSelf);
 		}
-		Assert.Contains(AudioController.Instance.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "azazel_type");
+		Assert.True(Chapter1ScreensTests.Playing("azazel_type"));
 		Assert.Empty(EngineHost.errors);
 	}
 

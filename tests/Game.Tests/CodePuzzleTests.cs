@@ -261,7 +261,7 @@ public class CodePuzzleTests
 		Steps(2);
 		program.enabled = false;
 		Assert.True(EngineHost.RunUntil(() => split.activeSelf, 1f));
-		Assert.Contains(AudioController.Instance.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "plock");
+		Assert.True(Chapter1ScreensTests.Playing("plock"));
 		Assert.True(EngineHost.RunUntil(() => program.enabled, 1f));
 		Assert.True(EngineHost.RunUntil(() => !bubble.activeSelf, 1f));
 

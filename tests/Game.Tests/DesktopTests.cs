@@ -14,7 +14,7 @@ public class DesktopTests
 	private static SearchToolPuzzle search;
 	private static GameObject broken, working;
 
-	private static GameObject Obj(string name, GameObject parent = null, float x = 0f, float y = 0f)
+	internal static GameObject Obj(string name, GameObject parent = null, float x = 0f, float y = 0f)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(parent != null ? parent.transform : null);
@@ -22,9 +22,9 @@ public class DesktopTests
 		return go;
 	}
 
-	private static T Add<T>(string name, GameObject parent = null, float x = 0f, float y = 0f) where T : Component => Obj(name, parent, x, y).AddComponent<T>();
+	internal static T Add<T>(string name, GameObject parent = null, float x = 0f, float y = 0f) where T : Component => Obj(name, parent, x, y).AddComponent<T>();
 
-	private static GameObject Off(GameObject go)
+	internal static GameObject Off(GameObject go)
 	{
 		go.SetActive(false);
 		return go;
@@ -117,8 +117,6 @@ public class DesktopTests
 	private static void Soul(string line, float seconds = 30f) => Until(soul, SOUL + line, seconds);
 
 	private static void Until(Func<bool> condition, float seconds) => Assert.True(RunUntil(condition, seconds));
-
-	private static bool Sound(string id) => Array.Exists(AudioController.Instance.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == id);
 
 	private static bool Found(int id) => TicketManager.instance.IsTicketFound(id);
 
@@ -241,7 +239,7 @@ public class DesktopTests
 		Assert.Equal("OSBootup", Current());
 		Until(() => Current() == "Login", 2f);
 		Frame();
-		Assert.True(Sound("hum") && Sound("login_jingle"));
+		Assert.True(Chapter1ScreensTests.Playing("hum") && Chapter1ScreensTests.Playing("login_jingle"));
 
 		Click(Profile("Guest"));
 		PressKey(KeyCode.Return);
@@ -251,7 +249,7 @@ public class DesktopTests
 		Click(Profile("Soul"));
 		TypeText("nope");
 		Press("SubmitButton");
-		Assert.True(Sound("blip2") && Current() == "Login");
+		Assert.True(Chapter1ScreensTests.Playing("blip2") && Current() == "Login");
 		TypeText(GameStrings.soulProfilePassword);
 		PressKey(KeyCode.Return);
 		Assert.Equal("SoulProfile", Current());
@@ -273,7 +271,7 @@ public class DesktopTests
 		Click(Profile("Corrupted"));
 		GameObject field = Find("CorruptedPassword");
 		TypeText("a");
-		Assert.True(field.transform.localRotation == Quaternion.Euler(0f, 0f, 1f) && Sound("negate1"));
+		Assert.True(field.transform.localRotation == Quaternion.Euler(0f, 0f, 1f) && Chapter1ScreensTests.Playing("negate1"));
 		for (int i = 0; i < 9; i++) TypeText("a");
 		// A wrong text clears the field; the shorter text is no step.
 		PressKey(KeyCode.Return);
@@ -514,7 +512,7 @@ public class DesktopTests
 		BuerScene();
 		AudioSource music = AudioController.Instance.GetComponent<AudioSource>();
 		Press("Shortcut_Daemon");
-		Assert.True(Find("Window_Buer") != null && Sound("bootup"));
+		Assert.True(Find("Window_Buer") != null && Chapter1ScreensTests.Playing("bootup"));
 		Until(() => Find("BuerAnim") != null, 1f);
 		Assert.True(music.volume == 0.3f && Find("Shortcut_Daemon") == null);
 		Until(() => Found(21), 2f);

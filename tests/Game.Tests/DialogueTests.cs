@@ -51,11 +51,6 @@ public class DialogueTests
 		return c.GetComponent<TextMesh>().text;
 	}
 
-	private static bool SoundRequested(string id)
-	{
-		return Array.Exists(AudioController.Instance.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == id);
-	}
-
 	[Fact]
 	public void SequenceTypesItsLinesSendsItsMessagesAndCompletes()
 	{
@@ -93,7 +88,7 @@ public class DialogueTests
 		Assert.Equal(new[] { "Shout" }, log.got);
 		Assert.True(bubble.activeSelf);
 		Assert.NotNull(GameObject.Find("glitch"));
-		Assert.True(SoundRequested("voice"));
+		Assert.True(Chapter1ScreensTests.Playing("voice"));
 		EngineHost.RunFor(0.3f);
 		Assert.InRange(Text(text).Length, 3, 4);
 		Assert.StartsWith(Text(text), "Hi there");
@@ -265,7 +260,7 @@ public class DialogueTests
 		Assert.True(ponies.activeSelf);
 		Assert.False(rainbow.enabled);
 		Assert.NotNull(GameObject.Find("glitch"));
-		Assert.True(SoundRequested("glitch"));
+		Assert.True(Chapter1ScreensTests.Playing("glitch"));
 		EngineHost.RunFor(0.5f);
 		Assert.True(rainbow.enabled);
 	}

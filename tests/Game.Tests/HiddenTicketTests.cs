@@ -67,7 +67,7 @@ public class HiddenTicketTests
 		GenericButton[] b = GhostButtons(3);
 		EngineHost.Click(b[0].gameObject);
 		EngineHost.Click(b[1].gameObject);
-		Assert.Contains(AudioController.Instance.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "plock");
+		Assert.True(Chapter1ScreensTests.Playing("plock"));
 		EngineHost.Click(b[1].gameObject);
 		Assert.True(flash.activeSelf);
 		EngineHost.Click(b[2].gameObject);

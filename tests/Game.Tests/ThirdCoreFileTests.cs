@@ -5,28 +5,13 @@ using MenuGeneric;
 using UnityEngine;
 using Xunit;
 using static UnityEngine.EngineHost;
+using static DesktopTests;
 
 public class ThirdCoreFileTests
 {
 	private const string SOUL = "<h0peles$0uL> ";
 	private static GameObject switcher;
 	private static TextMesh output;
-
-	private static GameObject Obj(string name, GameObject parent = null, float x = 0f, float y = 0f)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent != null ? parent.transform : null);
-		go.transform.localPosition = new Vector3(x, y, 0f);
-		return go;
-	}
-
-	private static T Add<T>(string name, GameObject parent = null, float x = 0f, float y = 0f) where T : Component => Obj(name, parent, x, y).AddComponent<T>();
-
-	private static GameObject Off(GameObject go)
-	{
-		go.SetActive(false);
-		return go;
-	}
 
 	private static GameObject Button(string name, GameObject parent, float x = 0f)
 	{
@@ -79,8 +64,6 @@ public class ThirdCoreFileTests
 	private static void Until(Func<bool> condition, float seconds) => Assert.True(RunUntil(condition, seconds));
 
 	private static void Printed(string line, float seconds = 15f) => Until(() => output.text.Contains(line), seconds);
-
-	private static bool Sound(string id) => Array.Exists(AudioController.Instance.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == id);
 
 	private static bool Flag(string flag) => GameManager.progressFlags[flag];
 
@@ -151,10 +134,10 @@ public class ThirdCoreFileTests
 			Assert.NotNull(Find("flash"));
 			RunFor(0.2f);
 		}
-		Assert.False(Sound("bootup"));
+		Assert.False(Chapter1ScreensTests.Playing("bootup"));
 
 		Press("Shortcut_PI3D");
-		Assert.True(Sound("bootup"));
+		Assert.True(Chapter1ScreensTests.Playing("bootup"));
 		RunFor(4.5f);
 		Assert.True(Find("Window_Pony_Island").transform.localScale.x > 3.9f && Current() == "SoulOS");
 		Until(() => Current() == "PI3D", 1f);
@@ -260,7 +243,7 @@ public class ThirdCoreFileTests
 		});
 		Show("PI3D");
 		Press("credits_3D");
-		Assert.True(reference.activeSelf && Sound("blip1"));
+		Assert.True(reference.activeSelf && Chapter1ScreensTests.Playing("blip1"));
 		Press("secret_logo");
 		Assert.True(cube.activeSelf && Find("secret_logo") == null);
 		Press("start_3D");
@@ -305,7 +288,7 @@ public class ThirdCoreFileTests
 		Click(portal);
 		Assert.Contains("corefile_clicked", portal.GetComponent<Animator>().triggers);
 		Assert.False(portal.GetComponent<BoxCollider2D>().enabled);
-		Assert.True(Sound("bootup") && Find("obscure") != null);
+		Assert.True(Chapter1ScreensTests.Playing("bootup") && Find("obscure") != null);
 		RunFor(2.5f);
 		Assert.Equal("", Application.loadedLevelName);
 		Until(() => Application.loadedLevelName == "game_PART10", 0.3f);
@@ -344,7 +327,7 @@ public class ThirdCoreFileTests
 		RunFor(3f);
 		Assert.Equal("purewhite_fadein", Find("Fade").GetComponent<Animation>().playing);
 		Until(() => Current() == "Flashback", 1.2f);
-		Assert.True(Sound("bells") && Flag("flashbackSeen"));
+		Assert.True(Chapter1ScreensTests.Playing("bells") && Flag("flashbackSeen"));
 		Until(() => Current() == "Console", 1.1f);
 		Assert.Equal("purewhite_fadeout", Find("Fade").GetComponent<Animation>().playing);
 
@@ -416,7 +399,7 @@ public class ThirdCoreFileTests
 		});
 		Set(button, "satanFace", face);
 		Click(button.gameObject);
-		Assert.True(gate.sprite == open && face.jerusalemOpened && Sound("blip1"));
+		Assert.True(gate.sprite == open && face.jerusalemOpened && Chapter1ScreensTests.Playing("blip1"));
 		for (int i = 0; i < 8; i++) Click(button.gameObject);
 		Assert.True(gate.sprite == closed && !face.jerusalemOpened);
 		Say("david");
