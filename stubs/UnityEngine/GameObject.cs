@@ -248,7 +248,7 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
-			bool received = EngineHost.Deliver(this, methodName, value, false);
+			bool received = EngineHost.Deliver(this, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
@@ -275,7 +275,7 @@ namespace UnityEngine
 			bool received = false;
 			for (Transform t = transform; t != null; t = t.parent)
 			{
-				received |= EngineHost.Deliver(t.gameObject, methodName, value, false);
+				received |= EngineHost.Deliver(t.gameObject, methodName, value);
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 			{
@@ -303,7 +303,7 @@ namespace UnityEngine
 			bool received = false;
 			foreach (Transform t in transform.GetComponentsInChildren<Transform>())
 			{
-				received |= EngineHost.Deliver(t.gameObject, methodName, value, false);
+				received |= EngineHost.Deliver(t.gameObject, methodName, value);
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 			{
