@@ -5,7 +5,8 @@ namespace MenuGeneric
 	/// <summary>
 	/// A clickable menu entry. While enabled, a click reports the press to the screens above it
 	/// (OnButtonPress) and to the chapter's manager; an option box also toggles and reports the
-	/// change, unless it is locked. Hovering sends OnButtonStartHover and OnButtonStopHover.
+	/// change, unless it is locked. Hovering sends OnButtonStartHover and OnButtonStopHover
+	/// up to the screens above it, with the item.
 	/// </summary>
 	public class MenuItem : MonoBehaviour
 	{
@@ -44,12 +45,12 @@ namespace MenuGeneric
 
 		void OnMouseEnter()
 		{
-			if (enabled) SendMessage("OnButtonStartHover", SendMessageOptions.DontRequireReceiver);
+			if (enabled) SendMessageUpwards("OnButtonStartHover", gameObject, SendMessageOptions.DontRequireReceiver);
 		}
 
 		void OnMouseExit()
 		{
-			if (enabled) SendMessage("OnButtonStopHover", SendMessageOptions.DontRequireReceiver);
+			if (enabled) SendMessageUpwards("OnButtonStopHover", gameObject, SendMessageOptions.DontRequireReceiver);
 		}
 
 		/// <summary>

@@ -224,10 +224,14 @@ public class ThirdCoreFileTests
 	[Fact]
 	public void OldVersionsStartMenusRouteTheirButtonsAndTheirSuccessWakesTheSoul()
 	{
-		GameObject reference = null, cube = null;
+		GameObject reference = null, cube = null, logo = null;
 		Scene(() =>
 		{
 			Add<GMPart9>("GameManager");
+			GameObject tickets = Obj("TicketManager");
+			GameObject hand = Obj("Hand", tickets);
+			Add<Animator>("handanim", Obj("ticket_hand_left", hand));
+			Set(tickets.AddComponent<TicketManager>(), "handAnim", hand);
 			GameObject soul = SoulDialogue();
 			GameObject pi3D = Screen("PI3D");
 			PI3DStartScreen start3D = pi3D.AddComponent<PI3DStartScreen>();
@@ -235,7 +239,12 @@ public class ThirdCoreFileTests
 			Set(start3D, "ticketCube", cube = Off(Obj("TicketCube", pi3D)));
 			Set(start3D, "undertaleReference", reference = Off(Obj("Reference", pi3D)));
 			GameObject devil = Screen("PIDevilIsland");
-			devil.AddComponent<PIDevilIslandStartScreen>();
+			Set(devil.AddComponent<PIDevilIslandStartScreen>(), "bloodBackground", Obj("Blood", devil).transform);
+			logo = Add<BoxCollider2D>("logo_pony", devil, 5f).gameObject;
+			logo.AddComponent<SpriteRenderer>();
+			logo.AddComponent<RedBlueEffect>();
+			logo.AddComponent<MenuItem>();
+			Add<ParticleSystem>("Sparks", logo);
 			foreach (string b in new[] { "start", "credits" }) Button(b, devil);
 			foreach (string s in new[] { "PI3DGame", "PIDevilIslandLoad", "PIDevilIslandCredits" }) Screen(s);
 			Screen("PI3DSuccess").AddComponent<PI3DSuccessScreen>();
@@ -252,6 +261,9 @@ public class ThirdCoreFileTests
 		Press("credits");
 		Assert.Equal("PIDevilIslandCredits", Current());
 		Show("PIDevilIsland");
+		Hover(logo);
+		Until(() => TicketManager.instance.IsTicketFound(18), 45f);
+		Unhover();
 		Press("start");
 		Assert.Equal("PIDevilIslandLoad", Current());
 
