@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// The jumping game. Sits on the game screen above the pony, sends gates at it from the right,
 /// and shortens the wait between gates by waitStep for every gate the pony clears; once the wait is
 /// down to goalMin the run is won. A gate or enemy reported by the pony ends the run on the
-/// GameOver screen. Each visit to the screen starts a fresh run.
+/// GameOver screen, with the wave and the pony reset. Each visit to the screen starts a fresh run.
 /// </summary>
 public class GateSpawner : MonoBehaviour
 {
@@ -89,6 +89,9 @@ public class GateSpawner : MonoBehaviour
 		if (running && (name.Contains("gate") || name.Contains("enemy")))
 		{
 			EndRun();
+			// The wave and the pony start clean on the next run, as after a success.
+			if (EnemySpawner.instance != null) EnemySpawner.instance.Reset();
+			Pony.instance.Reset();
 			ScreenSwitcher.instance.SwitchToScreen("GameOver");
 		}
 	}

@@ -160,6 +160,25 @@ public class PonyRunnerTests
 		RunIntoAGate();
 		Assert.Contains("STOP TRYING AND LOOK ELSEWHERE", Lines("dialogue", 12f));
 
+		// The wave's strike ends a run with the pony in the air; the continued run starts clean.
+		EnemySpawner wave = EnemySpawner.instance;
+		wave.enemyObject = Enemy("FlyingEnemy", false);
+		wave.SetSpawnParams(0.5f, 0f);
+		wave.enabled = true;
+		ScreenSwitcher.instance.SwitchToScreen("Game");
+		GameObject pony = GameObject.Find("Pony");
+		Func<ActIIIPonyEnemy[]> enemies = () => GameObject.Find("Game").GetComponentsInChildren<ActIIIPonyEnemy>();
+		Assert.True(EngineHost.RunUntil(() => enemies().Length > 0 && Vector2.Distance(enemies()[0].transform.position, pony.transform.position) < 0.5f, 2f));
+		EngineHost.PressKey(KeyCode.Space);
+		EngineHost.Trigger2D(pony, enemies()[0].gameObject);
+		Assert.Equal("GameOver", Current());
+		ScreenSwitcher.instance.SwitchToScreen("Game");
+		EngineHost.Frame();
+		Assert.Empty(enemies());
+		Assert.False((bool)EngineHost.Get(wave, "striking"));
+		Assert.Equal(new Vector3(-4f, -2f, 0f), pony.transform.position);
+		wave.enabled = false;
+
 		ScreenSwitcher.instance.SwitchToScreen("Game");
 		Assert.True(EngineHost.RunUntil(() => Current() == "Success", 4f));
 		ScreenSwitcher.instance.SwitchToScreen("Game");
