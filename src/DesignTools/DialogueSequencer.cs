@@ -32,7 +32,10 @@ namespace DesignTools
 		private Coroutine currentSequence;
 		private DialogueEntry currentEntry;
 
-		void Awake()
+		/// <summary>
+		/// The sequencer of the screen shown last is the instance.
+		/// </summary>
+		void OnEnable()
 		{
 			instance = this;
 		}

@@ -185,10 +185,16 @@ public class AdventureTests
 			quit.messageReceiver = panel;
 			SetAll(panel.AddComponent<QuitPanelPuzzle>(), ("puzzleObject", box), ("noButton", Button(box, "NoButton")), ("buttonGlitch", Hidden(Child(box, "glitch"))), ("buttonCoords", Hidden(Child(box, "coords"))), ("portal", Portal(box, "QuitPortal").AddComponent<PuzzlePortal>()));
 			Screen("ButtonPuzzle");
+			Sequencer(Screen("Tutorial"), Seq(""));
 
 			Hidden(Child(Child(map, "hiddenNode", -6f, 3f), "found"));
 			SetAll(Add<InvisibleNodesPuzzle>(map, "InvisibleNodes"), ("onPuzzleCompleteReceiver", map), ("nodes", new List<Transform> { map.transform.Find("hiddenNode") }));
 		}, Seq("ExpPuzzleSequence2"), quit);
+		// A story level's own sequencer wakes after the map's; back on the map, the map's plays.
+		Go("WorldMap");
+		Frame();
+		Go("Tutorial");
+		Frame();
 		GameManager.instance.CodeEvent("LevelUp");
 		RunFor(3f);
 		Assert.True(Flag("wingsUnlocked"));
