@@ -108,12 +108,11 @@ public class ConsoleScreen : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Back from a vision: the white fades and the console offers its one question.
+	/// Back from a vision: the white fades out.
 	/// </summary>
 	public virtual void OnFlashbackReturn()
 	{
 		fadeAnim.Play("purewhite_fadeout");
-		messageQueue.Add(">>> NOW ASK. ONE QUESTION.");
 	}
 
 	/// <summary>

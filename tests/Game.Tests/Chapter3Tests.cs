@@ -5,6 +5,14 @@ using MenuGeneric;
 using UnityEngine;
 using Xunit;
 
+/// <summary>Keeps the messages an effect sequence sends.</summary>
+public class MessageLog : MonoBehaviour
+{
+	public readonly List<string> got = new List<string>();
+
+	void Shout() { got.Add("Shout"); }
+}
+
 /// <summary>Chapter 3: the core-file cage, the guardian's awakening and taunts, and its rival cursor in the puzzles.</summary>
 public class Chapter3Tests : IDisposable
 {
@@ -51,6 +59,7 @@ public class Chapter3Tests : IDisposable
 			glitch = Child(effects.gameObject, "glitch");
 			glitch.SetActive(false);
 			EngineHost.Set(effects, "glitchOverlay", glitch);
+			EngineHost.Set(effects, "cameraTransform", new GameObject("ShakenCamera").transform);
 			new GameObject("AudioController").AddComponent<AudioController>();
 			cursor = new GameObject("Cursor").AddComponent<Cursor>();
 			new GameObject("MaterialHandler").AddComponent<MaterialHandler>();
@@ -149,10 +158,15 @@ public class Chapter3Tests : IDisposable
 
 		ScreenEffectsSequencer sequencer = new GameObject("Sequencer").AddComponent<ScreenEffectsSequencer>();
 		effectsLog = sequencer.gameObject.AddComponent<MessageLog>();
-		ScreenEffectEntry entry = new ScreenEffectEntry { type = ScreenEffectType.Glitch, length = 1f, messageID = "Shout" };
+		List<ScreenEffectEntry> entries = new List<ScreenEffectEntry>
+		{
+			new ScreenEffectEntry { type = ScreenEffectType.Glitch, length = 1f, messageID = "Shout" },
+			new ScreenEffectEntry { type = ScreenEffectType.ScreenShake, startEffect = true, waitTimeAfter = 0.5f },
+			new ScreenEffectEntry { type = ScreenEffectType.ScreenShake, stopEffect = true }
+		};
 		EngineHost.Set(sequencer, "sequences", new List<ScreenEffectSequence>
 		{
-			new ScreenEffectSequence { sequenceID = "CoreFileDelete", messageReceiver = sequencer.gameObject, sequence = new List<ScreenEffectEntry> { entry } }
+			new ScreenEffectSequence { sequenceID = "CoreFileDelete", messageReceiver = sequencer.gameObject, sequence = entries }
 		});
 	}
 
@@ -266,6 +280,11 @@ public class Chapter3Tests : IDisposable
 		Assert.False(confirm.activeSelf);
 		Assert.True(EngineHost.RunUntil(() => errorText.activeSelf, 15f));
 		Assert.Equal("DELETE_CORE_FILE.EXE", log.transform.parent.Find("Name").GetComponent<TextMesh>().text);
+		// The sequence's glitch, then a shake from its start entry to its stop entry.
+		Transform shaken = GameObject.Find("ShakenCamera").transform;
+		Assert.True(EngineHost.RunUntil(() => effectsLog.got.Count == 1 && glitch.activeSelf, 1f));
+		Assert.True(EngineHost.RunUntil(() => !glitch.activeSelf && shaken.localPosition.magnitude > 1e-5f, 2f));
+		Assert.True(EngineHost.RunUntil(() => shaken.localPosition.magnitude < 1e-5f, 1f));
 		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "game_Part4", 20f));
 		Assert.Equal(new[] { "Shout" }, effectsLog.got);
 		Assert.Empty(EngineHost.errors);

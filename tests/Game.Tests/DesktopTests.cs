@@ -12,7 +12,7 @@ public class DesktopTests
 	private static GameObject switcher;
 	private static ChatBox soul, satan, guide;
 	private static SearchToolPuzzle search;
-	private static GameObject broken, working;
+	private static GameObject broken, working, chatLog;
 
 	internal static GameObject Obj(string name, GameObject parent = null, float x = 0f, float y = 0f)
 	{
@@ -63,6 +63,7 @@ public class DesktopTests
 		PauseMenu.paused = false;
 		EvilEyeButton.attached = false;
 		TicketManager.foundTickets.Clear();
+		GameData.PlayerInput.Clear();
 		Build(() =>
 		{
 			Add<Camera>("Main Camera").tag = "MainCamera";
@@ -136,6 +137,7 @@ public class DesktopTests
 			screen.gameWindow = Off(Obj("GameWindow", os));
 			Obj("ScreenCamera");
 			Obj("BackCamera");
+			chatLog = Off(Add<TextMesh>("ChatLog").gameObject.AddComponent<RedBlueEffect>().gameObject.AddComponent<DisplayChatLog>().gameObject);
 		});
 		Press("Shortcut_Chat_Soul");
 		Say("hey there");
@@ -146,6 +148,11 @@ public class DesktopTests
 	public void FirstDesktopChatNamesThePlayerAndEndsInChapterTwo()
 	{
 		FirstDesktop();
+		// The typed line is posted and kept, the field emptied; a blank line is dropped.
+		Say("  ");
+		Assert.Equal(new[] { "hey there" }, GameData.PlayerInput);
+		Assert.Equal(">> hey there", soul.messages[soul.messages.Count - 4]);
+		Assert.Equal("", soul.field.GetText());
 		Assert.Equal(new[] { GameStrings.GetString(GameStrings.GStrings.Part1Walkthrough) }, guide.messages);
 		Assert.False(Win(guide).gameObject.activeSelf || Find("Shortcut_Chat_Soul").GetComponent<BoxCollider2D>().enabled);
 
@@ -166,6 +173,10 @@ public class DesktopTests
 		Say("the devil");
 		Soul("Do you understand me?");
 		Assert.Contains(SOUL + "Of course it is him. Do not speak to him.", soul.messages);
+		// The box shows its last eight lines, wrapped at forty letters.
+		string[] shown = soul.GetComponent<TextMesh>().text.Split('\n');
+		Assert.Equal(8, shown.Length);
+		Assert.Equal("FILES that this entire operating system", shown[2]);
 		Say("yes");
 		Until(satan, SATAN + "WHO ARE YOU TALKING TO?!");
 		Click(satan.field.gameObject);
@@ -173,6 +184,8 @@ public class DesktopTests
 		Until(satan, SATAN + "Say 'yes master'");
 		Assert.True(Win(soul) == null);
 		Assert.Equal("yes master ", satan.field.GetText());
+		chatLog.SetActive(true);
+		Assert.Equal("hey there | >> | da vid | yes | \nwho is this | the devil | yes | nobody | \n", chatLog.GetComponent<TextMesh>().text);
 		TypeText("\n");
 		Until(() => Application.loadedLevelName == "game_PART2", 15f);
 		Assert.Empty(errors);

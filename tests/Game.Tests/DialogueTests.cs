@@ -4,16 +4,6 @@ using DesignTools;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Keeps the messages a screen gets.</summary>
-public class MessageLog : MonoBehaviour
-{
-	public readonly List<string> got = new List<string>();
-
-	void OnSequenceComplete(string id) { got.Add("complete " + id); }
-	void Shout() { got.Add("Shout"); }
-	void ProcessMessage(string line) { got.Add(line); }
-}
-
 public class DialogueTests
 {
 	/// <summary>The effects and audio objects every scene holds, then the test's own.</summary>
@@ -52,66 +42,6 @@ public class DialogueTests
 	}
 
 	[Fact]
-	public void SequenceTypesItsLinesSendsItsMessagesAndCompletes()
-	{
-		DialogueSequencer sequencer = null;
-		MessageLog log = null;
-		TypedText text = null, reply = null;
-		GameObject bubble = null;
-		BuildScene(() =>
-		{
-			GameObject screen = new GameObject("Screen");
-			log = screen.AddComponent<MessageLog>();
-			sequencer = new GameObject("Sequencer").AddComponent<DialogueSequencer>();
-			text = new GameObject("Line").AddComponent<TypedText>();
-			reply = new GameObject("Reply").AddComponent<TypedText>();
-			bubble = new GameObject("Bubble");
-			bubble.SetActive(false);
-			DialogueEntry first = Entry(text, "Hi there", 0.1f, 1f);
-			first.messageID = "Shout";
-			first.soundID = "voice";
-			first.doScreenEffect = true;
-			first.screenEffect = ScreenEffectType.Glitch;
-			first.activateGameObject = bubble;
-			DialogueEntry second = Entry(reply, "Bye", 0.05f, 0.5f);
-			second.clearAfterWait = false;
-			DialogueSequence x = Sequence("X", 0.5f, first, second);
-			x.messageReceiver = screen;
-			EngineHost.Set(sequencer, "sequences", new List<DialogueSequence> { x });
-		});
-
-		sequencer.StartCoroutine(sequencer.DoSequence("X"));
-		EngineHost.RunFor(0.4f);
-		Assert.Equal("", Text(text));
-		Assert.Empty(log.got);
-		EngineHost.RunFor(0.15f);
-		Assert.Equal(new[] { "Shout" }, log.got);
-		Assert.True(bubble.activeSelf);
-		Assert.NotNull(GameObject.Find("glitch"));
-		Assert.True(Chapter1ScreensTests.Playing("voice"));
-		EngineHost.RunFor(0.3f);
-		Assert.InRange(Text(text).Length, 3, 4);
-		Assert.StartsWith(Text(text), "Hi there");
-
-		Assert.True(EngineHost.RunUntil(() => Text(text) == "Hi there", 1f));
-		EngineHost.RunFor(0.9f);
-		Assert.Equal("Hi there", Text(text));
-		Assert.Equal("", Text(reply));
-		Assert.True(EngineHost.RunUntil(() => log.got.Contains("complete X"), 2f));
-		Assert.Equal("", Text(text));
-		Assert.Equal("Bye", Text(reply));
-
-		log.got.Clear();
-		sequencer.StartCoroutine(sequencer.DoSequence("X"));
-		EngineHost.RunFor(0.8f);
-		sequencer.StopCurrentSequence();
-		EngineHost.RunFor(5f);
-		Assert.Equal(new[] { "Shout" }, log.got);
-		Assert.Equal("", Text(text));
-		Assert.Empty(EngineHost.errors);
-	}
-
-	[Fact]
 	public void IntroAndSecondDialoguesMoveOnWhenTheirSequencesEnd()
 	{
 		TypedText text = null;
@@ -129,6 +59,9 @@ public class DialogueTests
 			GameObject intro = switcher.transform.Find("Intro").gameObject;
 			DialogueEntry greeting = Entry(text, "Hello", 0.02f, 0.2f);
 			greeting.clearAfterWait = false;
+			greeting.soundID = "voice";
+			greeting.doScreenEffect = true;
+			greeting.screenEffect = ScreenEffectType.Glitch;
 			EngineHost.Set(intro.AddComponent<DesignTools.DialogueSequencer>(), "sequences",
 				new List<DialogueSequence> { Sequence("Other", 0f), Sequence("GreetingSequence", 0f, greeting) });
 			intro.AddComponent<IntroDialogueScreen>();
@@ -142,54 +75,16 @@ public class DialogueTests
 
 		EngineHost.Frame();
 		Assert.Equal("Intro", ScreenSwitcher.instance.GetCurrentScreen());
+		Assert.True(EngineHost.RunUntil(() => Chapter1ScreensTests.Playing("voice") && GameObject.Find("glitch") != null, 0.1f));
 		Assert.True(EngineHost.RunUntil(() => ScreenSwitcher.instance.GetCurrentScreen() == "Tutorial1", 2f));
 		Assert.Equal("Hello", Text(text));
 
 		ScreenSwitcher.instance.SwitchToScreen("Second");
-		EngineHost.RunFor(0.6f);
-		Assert.Equal("Second", ScreenSwitcher.instance.GetCurrentScreen());
+		EngineHost.RunFor(0.4f);
+		Assert.Equal("Hello", Text(text));
 		Assert.True(EngineHost.RunUntil(() => ScreenSwitcher.instance.GetCurrentScreen() == "Level2", 2f));
+		Assert.Equal("", Text(text));
 		Assert.Empty(EngineHost.errors);
-	}
-
-	[Fact]
-	public void ScreenEffectSequenceAppliesEachEffectInTurn()
-	{
-		ScreenEffectsSequencer sequencer = null;
-		MessageLog log = null;
-		BuildScene(() =>
-		{
-			log = new GameObject("Boss").AddComponent<MessageLog>();
-			sequencer = new GameObject("Effects").AddComponent<ScreenEffectsSequencer>();
-			List<ScreenEffectEntry> entries = new List<ScreenEffectEntry>
-			{
-				new ScreenEffectEntry { type = ScreenEffectType.Glitch, length = 0.5f, waitTimeAfter = 0.5f, messageID = "Shout" },
-				new ScreenEffectEntry { type = ScreenEffectType.ScreenShake, startEffect = true, waitTimeAfter = 1f },
-				new ScreenEffectEntry { type = ScreenEffectType.StaticFlash, length = 0.3f },
-				new ScreenEffectEntry { type = ScreenEffectType.ScreenShake, stopEffect = true }
-			};
-			EngineHost.Set(sequencer, "sequences", new List<ScreenEffectSequence>
-			{
-				new ScreenEffectSequence { sequenceID = "CoreFileDelete", messageReceiver = log.gameObject, sequence = entries }
-			});
-		});
-		Transform cam = GameObject.Find("Camera").transform;
-
-		sequencer.StartCoroutine(sequencer.DoSequence("CoreFileDelete"));
-		EngineHost.Frame();
-		Assert.NotNull(GameObject.Find("glitch"));
-		Assert.Equal(new[] { "Shout" }, log.got);
-		EngineHost.RunFor(0.7f);
-		Assert.Null(GameObject.Find("glitch"));
-		Assert.True(cam.localPosition.magnitude < 1e-5f);
-		EngineHost.RunFor(0.5f);
-		Assert.True(cam.localPosition.magnitude > 1e-5f);
-		Assert.Null(GameObject.Find("static"));
-		EngineHost.RunFor(1f);
-		Assert.NotNull(GameObject.Find("static"));
-		EngineHost.RunFor(0.5f);
-		Assert.Null(GameObject.Find("static"));
-		Assert.True(cam.localPosition.magnitude < 1e-5f);
 	}
 
 	[Fact]
@@ -258,6 +153,7 @@ public class DialogueTests
 		EngineHost.RunFor(0.7f);
 		Assert.True(mascot.activeSelf);
 		Assert.True(ponies.activeSelf);
+		Assert.False(GameObject.Find("CodeText2").GetComponent<TypeWhenVisible>().enabled);
 		Assert.False(rainbow.enabled);
 		Assert.NotNull(GameObject.Find("glitch"));
 		Assert.True(Chapter1ScreensTests.Playing("glitch"));

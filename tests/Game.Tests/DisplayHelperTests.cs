@@ -45,23 +45,11 @@ public class DisplayHelperTests
 	}
 
 	[Fact]
-	public void TextHelpersTypeColourCopyAndTally()
+	public void TextHelpersColourCopyAndTally()
 	{
-		GameObject text = null, mascot = null, rainbow = null, tri = null, tally = null;
+		GameObject rainbow = null, tri = null, tally = null;
 		Chapter1ScreensTests.Load(() =>
 		{
-			GameObject screen = Chapter1ScreensTests.Screen("BrokenWorld2");
-			mascot = Child(screen, "mascot");
-			mascot.SetActive(false);
-			EngineHost.Set(screen.AddComponent<BrokenWorld2Screen>(), "satanMascot", mascot);
-			text = Child(screen, "CodeText2");
-			text.AddComponent<TextMesh>();
-			text.AddComponent<MeshRenderer>();
-			text.AddComponent<TypedText>().speed = 0.1f;
-			TypeWhenVisible typer = text.AddComponent<TypeWhenVisible>();
-			EngineHost.Set(typer, "typedMessage", "HELLO");
-			EngineHost.Set(typer, "sendMessageUpWhenVisible", "OnCodeText2BecomeVisible");
-
 			rainbow = Child(null, "rainbow");
 			rainbow.AddComponent<TextMesh>().text = "ABCD";
 			EngineHost.Set(rainbow.AddComponent<RainbowText>(), "colors", new List<Color> { Color.red, Color.green, new Color(0f, 0f, 1f, 0.5f) });
@@ -91,18 +79,6 @@ public class DisplayHelperTests
 		TallyDisplay[] groups = GameObject.Find("tallies").GetComponentsInChildren<TallyDisplay>();
 		Assert.Equal(new[] { "mark5", "mark5", "mark2" }, groups.Select(t => t.transform.Cast<Transform>().Single(m => m.gameObject.activeSelf).name));
 		Assert.Equal(new[] { 0f, 1f, 2f }, groups.Select(t => t.transform.localPosition.x));
-
-		ScreenSwitcher.instance.SwitchToScreen("BrokenWorld2");
-		EngineHost.RunFor(0.45f);
-		Assert.Equal("", text.GetComponent<TextMesh>().text);
-		EngineHost.RunFor(0.6f);
-		Assert.Equal("HELLO", text.GetComponent<TextMesh>().text);
-		Assert.False(text.GetComponent<TypeWhenVisible>().enabled);
-		EngineHost.RunFor(1.5f);
-		Assert.True(mascot.activeSelf);
-		text.GetComponent<TypedText>().Clear();
-		EngineHost.RunFor(1f);
-		Assert.Equal("", text.GetComponent<TextMesh>().text);
 		Assert.Empty(EngineHost.errors);
 	}
 

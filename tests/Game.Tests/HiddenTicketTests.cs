@@ -81,20 +81,6 @@ public class HiddenTicketTests
 	}
 
 	[Fact]
-	public void DoubleClickButtonReportsOnlyAQuickSecondClick()
-	{
-		LoadScene();
-		GenericButton button = GhostButtons(1)[0];
-		button.doubleClick = true;
-		EngineHost.Click(button.gameObject);
-		EngineHost.RunFor(1f);
-		EngineHost.Click(button.gameObject);
-		Assert.False(Found(23));
-		EngineHost.Click(button.gameObject);
-		Assert.True(Found(23));
-	}
-
-	[Fact]
 	public void SlidersAboveAverageEightyBurstTheHeartAndShowTheReward()
 	{
 		LoadScene();

@@ -213,7 +213,7 @@ public class ThirdCoreFileTests
 		List<DialogueSequence> sequences = new List<DialogueSequence>();
 		foreach (string id in new[] { "NoPortal1", "NoPortal2", "FoundPortal" })
 		{
-			DialogueEntry entry = new DialogueEntry { waitTime = 0.5f, activateGameObject = id == "FoundPortal" ? portal : null };
+			DialogueEntry entry = new DialogueEntry { waitTime = 0.5f, activateGameObject = id == "FoundPortal" ? portal : null, typedText = Add<TypedText>(id, soul.gameObject), dialogueText = "HERE" };
 			sequences.Add(new DialogueSequence { sequenceID = id, sequence = new List<DialogueEntry> { entry } });
 		}
 		Set(soul.gameObject.AddComponent<DialogueSequencer>(), "sequences", sequences);
@@ -275,29 +275,26 @@ public class ThirdCoreFileTests
 		RunFor(1.4f);
 		Assert.False(Flag("secondPortalAttempt"));
 		Until(() => Flag("secondPortalAttempt") && Current() == "Intro", 1f);
+		Assert.Null(Find("FinalPortal"));
 		Assert.Empty(errors);
 	}
 
 	[Fact]
-	public void SoulFindsNoPortalTwiceThenOneThatLeadsToPartTen()
+	public void SoulFindsThePortalAfterBothAttemptsAndItLeadsToPartTen()
 	{
 		Scene(() =>
 		{
 			Add<GMPart9>("GameManager");
 			SoulDialogue();
-			Obj("Version", switcher);
 		});
-		foreach (string flag in new[] { "firstPortalAttempt", "secondPortalAttempt" })
-		{
-			SoulDialogueObject.instance.Activate();
-			Until(() => Flag(flag) && Current() == "Intro", 1f);
-			Assert.Null(Find("FinalPortal"));
-			Show("Version");
-		}
+		GameManager.progressFlags["firstPortalAttempt"] = GameManager.progressFlags["secondPortalAttempt"] = true;
 		SoulDialogueObject.instance.Activate();
 		Frame();
 		GameObject portal = Find("FinalPortal");
+		Assert.NotEmpty(Find("FoundPortal").GetComponent<TextMesh>().text);
 		Click(portal);
+		// The click stops the soul's line.
+		Assert.Equal("", Find("FoundPortal").GetComponent<TextMesh>().text);
 		Assert.Contains("corefile_clicked", portal.GetComponent<Animator>().triggers);
 		Assert.False(portal.GetComponent<BoxCollider2D>().enabled);
 		Assert.True(Chapter1ScreensTests.Playing("bootup") && Find("obscure") != null);
