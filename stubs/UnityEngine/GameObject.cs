@@ -30,11 +30,6 @@ namespace UnityEngine
 			components.Add(t);
 		}
 
-		public GameObject(string name, params Type[] componentTypes) : this(name)
-		{
-			foreach (Type type in componentTypes) AddComponent(type);
-		}
-
 		public Transform transform
 		{
 			get { return (Transform)components[0]; }
@@ -69,11 +64,6 @@ namespace UnityEngine
 			List<GameObject> before = EngineHost.ActiveSubtree(this);
 			active = value;
 			EngineHost.OnActivityChanged(this, before);
-		}
-
-		public bool CompareTag(string t)
-		{
-			return tag == t;
 		}
 
 		internal static List<GameObject> SceneObjects()
@@ -118,17 +108,6 @@ namespace UnityEngine
 				if (go.name == name && go.activeInHierarchy) return go;
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] found = FindGameObjectsWithTag(tag);
-			return found.Length > 0 ? found[0] : null;
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)
@@ -219,16 +198,6 @@ namespace UnityEngine
 			foreach (Transform child in t.children.ToArray()) CollectInChildren(child, includeInactive, found);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				T c = t.gameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
-
 		// ----- messages -----
 
 		public void SendMessage(string methodName)
@@ -281,16 +250,6 @@ namespace UnityEngine
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 			}
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object value)
-		{
-			BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		}
 
 		public void BroadcastMessage(string methodName, SendMessageOptions options)
