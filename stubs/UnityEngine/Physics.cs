@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: colliders and bodies. No physics is simulated: the host
-// delivers collision and trigger messages.
+// delivers trigger messages.
 namespace UnityEngine
 {
 	public class Collider : Behaviour
@@ -62,51 +62,8 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RigidbodyType2D
-	{
-		Dynamic = 0,
-		Kinematic = 1,
-		Static = 2
-	}
-
 	public class Rigidbody2D : Component
 	{
-		public Vector2 velocity;
-		public float angularVelocity;
-		public float gravityScale = 1f;
-		public float mass = 1f;
-		public bool simulated = true;
 		public bool isKinematic;
-
-		public RigidbodyType2D bodyType
-		{
-			get { return isKinematic ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-			set { isKinematic = value != RigidbodyType2D.Dynamic; }
-		}
-
-		public void AddForce(Vector2 force)
-		{
-			velocity += force / mass;
-		}
-
-		public void MovePosition(Vector2 position)
-		{
-			transform.position = new Vector3(position.x, position.y, transform.position.z);
-		}
-	}
-
-	/// <summary>What a collision message carries.</summary>
-	public class Collision2D
-	{
-		public GameObject gameObject;
-		public Collider2D collider;
-		public Transform transform { get { return gameObject.transform; } }
-	}
-
-	public class Collision
-	{
-		public GameObject gameObject;
-		public Collider collider;
-		public Transform transform { get { return gameObject.transform; } }
 	}
 }
