@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: what draws. Plain state holders; nothing is drawn.
-using System;
-
 namespace UnityEngine
 {
 	/// <summary>Blank placeholder art.</summary>
@@ -11,16 +9,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Color color = Color.white;
-
-		public Material()
-		{
-		}
-
-		public Material(Material source)
-		{
-			name = source.name;
-			color = source.color;
-		}
 	}
 
 	public class Renderer : Component
@@ -28,23 +16,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		public int sortingOrder;
 		public string sortingLayerName = "Default";
-		[NonSerialized] private Material instanceMaterial;
-		public Material sharedMaterial;
-
-		/// <summary>The renderer's own copy of its shared material, made at first use.</summary>
-		public Material material
-		{
-			get
-			{
-				if (instanceMaterial == null) instanceMaterial = sharedMaterial != null ? new Material(sharedMaterial) : new Material();
-				return instanceMaterial;
-			}
-			set
-			{
-				instanceMaterial = value;
-				sharedMaterial = value;
-			}
-		}
 
 		public bool isVisible
 		{
@@ -81,22 +52,13 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX;
-		public bool flipY;
-	}
-
-	public enum TextAnchor
-	{
-		UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight
 	}
 
 	public class TextMesh : Component
 	{
 		public string text = "";
 		public Color color = Color.white;
-		public int fontSize;
 		public float characterSize = 1f;
-		public TextAnchor anchor;
 	}
 
 	/// <summary>A light: keeps its colour; nothing is lit.</summary>
@@ -109,9 +71,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
-		public float fieldOfView = 60f;
-		public Color backgroundColor = Color.black;
 
 		/// <summary>The first enabled camera tagged MainCamera.</summary>
 		public static Camera main
