@@ -14,11 +14,8 @@ namespace UnityEngine
 		private float sourceVolume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
-		public bool playOnAwake = true;
 		private bool playing;
 		private float startTime;
-		public AudioClip lastOneShot;
 
 		/// <summary>From 0 to 1, as the engine clamps it.</summary>
 		public float volume
@@ -32,12 +29,6 @@ namespace UnityEngine
 			get { return playing && (loop || clip == null || Time.unscaledTime - startTime < clip.length); }
 		}
 
-		public float time
-		{
-			get { return isPlaying ? Time.unscaledTime - startTime : 0f; }
-			set { startTime = Time.unscaledTime - value; }
-		}
-
 		public void Play()
 		{
 			playing = true;
@@ -47,16 +38,6 @@ namespace UnityEngine
 		public void Stop() { playing = false; }
 		public void Pause() { playing = false; }
 		public void UnPause() { playing = true; }
-
-		public void PlayOneShot(AudioClip oneShot)
-		{
-			lastOneShot = oneShot;
-		}
-
-		public void PlayOneShot(AudioClip oneShot, float volumeScale)
-		{
-			lastOneShot = oneShot;
-		}
 	}
 
 	public class AudioListener : Behaviour
