@@ -40,7 +40,6 @@ namespace UnityEngine
 
 		public bool allowSceneActivation { get; set; } = true;
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0.9f; } }
 	}
 
 	public static class Resources
@@ -133,12 +132,9 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Logs to standard error; errors and exceptions are also kept in EngineHost.errors.</summary>
+	/// <summary>Logs errors and exceptions to standard error and keeps them in EngineHost.errors.</summary>
 	public static class Debug
 	{
-		public static void Log(object message) { Console.Error.WriteLine(message); }
-		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
-
 		public static void LogError(object message)
 		{
 			Console.Error.WriteLine("Error: " + message);
@@ -152,7 +148,5 @@ namespace UnityEngine
 		}
 
 		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 	}
 }

@@ -30,10 +30,6 @@ namespace UnityEngine
 		public MultilineAttribute()
 		{
 		}
-
-		public MultilineAttribute(int lines)
-		{
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -44,11 +40,6 @@ namespace UnityEngine
 		public RequireComponent(Type type)
 		{
 			types = new[] { type };
-		}
-
-		public RequireComponent(Type type, Type type2)
-		{
-			types = new[] { type, type2 };
 		}
 	}
 }

@@ -23,15 +23,6 @@ namespace UnityEngine
 	{
 	}
 
-	/// <summary>A yield that waits while keepWaiting is true, checked every frame.</summary>
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour owner;

@@ -79,18 +79,6 @@ namespace UnityEngine
 			return (T)EngineHost.Clone(original, null);
 		}
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object clone = EngineHost.Clone(original, null);
-			Transform t = clone is GameObject g ? g.transform : (clone as Component)?.transform;
-			if (t != null)
-			{
-				t.position = position;
-				t.rotation = rotation;
-			}
-			return clone;
-		}
-
 		public static T Instantiate<T>(T original, Transform parent) where T : Object
 		{
 			return (T)EngineHost.Clone(original, parent);
