@@ -68,9 +68,9 @@ public class AdventureModeLevel : MonoBehaviour
 		if(enableWings)
 			pony.GetComponentInChildren<Pony>().wingsEnabled = true;
 		if (Application.loadedLevelName == "game_PART5" && ScreenSwitcher.instance.GetCurrentScreen() == "Level1") {
-					// Part 5 Level 1 overrides enableLasers with the lasersFixed flag, using the
-					// first PonyHead found.
-					FindObjectOfType<PonyHead>().lasersEnabled = (bool)GameManager.progressFlags["lasersFixed"];
+					// Part 5 Level 1 overrides enableLasers with the lasersFixed flag on the new
+					// pony's head.
+					pony.GetComponentInChildren<PonyHead>().lasersEnabled = (bool)GameManager.progressFlags["lasersFixed"];
 				}
 		if (Application.loadedLevelName == "game_PART5" && (bool)GameManager.progressFlags["wingsUnlocked"] == true){
 			Pony.instance.wingsEnabled = true;

@@ -129,7 +129,7 @@ public class GMPart5 : GameManager
 			if (screen == "Level1" && progressFlags[FLAG_LASERS_FIXED] == false)
 			{
 				//adaptive music for level 1 lasers
-				FindObjectOfType<PonyHead>().lasersEnabled = progressFlags[FLAG_LASERS_FIXED];
+				Pony.instance.GetComponentInChildren<PonyHead>().lasersEnabled = progressFlags[FLAG_LASERS_FIXED];
 				AudioController.Instance.CrossFadeLoop("hum", 1f, 0.5f);
 			}
 			else if (screen == "CoinLevel" || screen == "FinalLevel" || screen == "Level2")

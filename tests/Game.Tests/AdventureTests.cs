@@ -131,7 +131,7 @@ public class AdventureTests
 	[Fact]
 	public void LevelBarEnemiesTurretResetCoinGoalBack()
 	{
-		Load5((map, screen) => Level(screen, (FlyingEnemyStart, 0.05f), (ProjectileEnemySpawn, 0.1f), (FlyingEnemyStop, 0.5f), (AllGlitchedEnemiesStart, 0.6f)));
+		Load5((map, screen) => { Level(screen, (FlyingEnemyStart, 0.05f), (ProjectileEnemySpawn, 0.1f), (FlyingEnemyStop, 0.5f), (AllGlitchedEnemiesStart, 0.6f)); Set(Level(Screen("Level1")), "enableLasers", false); });
 		Go("CoinLevel");
 		Transform pointer = Find("pointer").transform, scrolling = Find("ScrollingLevel").transform;
 		RunFor(0.5f);
@@ -166,6 +166,13 @@ public class AdventureTests
 		Click(Find("BackButton"));
 		Assert.Equal("WorldMap", Current());
 		Assert.False(GMPart5.levelSuccessFlag);
+
+		// Lasers fixed from Level 1: the level's fresh pony, not the old one, fires.
+		Go("Level1");
+		Go("CoinLevel");
+		GameManager.instance.CodeEvent("EnableLasers");
+		Reach("Level1");
+		Assert.True(Pony.instance.GetComponentInChildren<PonyHead>().lasersEnabled);
 		Assert.Empty(errors);
 	}
 
