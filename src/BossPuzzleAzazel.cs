@@ -254,8 +254,8 @@ public class BossPuzzleAzazel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Swaps the delete icon and the guardian icon and then re-enables the delete collider, so the
-	/// delete shortcut becomes clickable at its new place.
+	/// Swaps the delete icon and the guardian icon; once the guardian is active the delete collider
+	/// is re-enabled, so the delete shortcut becomes clickable at its new place.
 	/// </summary>
 	IEnumerator ExecuteAzazelSequence()
 	{
@@ -265,8 +265,6 @@ public class BossPuzzleAzazel : MonoBehaviour
 		deleteIcon.transform.position = temp;
 
 		azazelIcon.GetComponent<SpriteRenderer>().sprite = azazelAwake;
-
-		deleteIcon.GetComponent<BoxCollider2D>().enabled = true;
 
 		ScreenEffects.instance.Glitch(0.15f);
 		yield return new WaitForSeconds(0.2f);
@@ -312,6 +310,7 @@ public class BossPuzzleAzazel : MonoBehaviour
 		// Set only after the boot log has finished, so stopping this early leaves the guardian
 		// inactive and the awakening plays again.
 		GameManager.progressFlags["azazelActivated"] = true;
+		deleteIcon.GetComponent<BoxCollider2D>().enabled = true;
 
 		azazelCursor.GetComponent<DaemonCursor>().moveSpeed = 10f; //speed cursor up
 		yield return StartCoroutine(azazelCursor.GetComponent<DaemonCursorType>().DoTypeMessage("GREETINGS MORTAL"));

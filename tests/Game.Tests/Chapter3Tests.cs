@@ -260,6 +260,8 @@ public class Chapter3Tests : IDisposable
 		Vector3 deleteAt = deleteIcon.transform.position, azazelAt = azazelIcon.transform.position;
 		EngineHost.Click(deleteIcon);
 		EngineHost.RunFor(1.5f);
+		// A second click during the boot log does not start the awakening again.
+		EngineHost.Click(deleteIcon);
 		Assert.Equal(azazelAt, deleteIcon.transform.position);
 		Assert.Equal(deleteAt, azazelIcon.transform.position);
 		Assert.Same(awake, azazelIcon.GetComponent<SpriteRenderer>().sprite);
