@@ -45,7 +45,7 @@ public class DaemonCursor : MonoBehaviour
                 {
                     //move away from the player
                     Vector2 direction = ((Vector2)transform.position - (Vector2)Cursor.instance.transform.position).normalized * 1f / 2f * 5f;
-                    intendedPosition = direction;
+                    intendedPosition = (Vector2)transform.position + direction;
                 }
                 break;
             case DaemonCursorBehaviour.FollowPlayer:
