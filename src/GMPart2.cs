@@ -242,14 +242,14 @@ public class GMPart2 : GameManager
 			AudioController.Instance.PlaySound("blip1");
 			ScreenSwitcher.instance.SwitchToScreen("Load");
 
-			// The dialogue object is deactivated, not cleared, so later
-			// GameObject.Find("dialogue") calls will not find it.
+			// The dialogue is cleared, not deactivated, so later GameObject.Find("dialogue") calls
+			// still find it.
 			if (progressFlags["firstTimePonyRunning"] == false)
 			{
 			    GameObject dialogue = GameObject.Find("dialogue");
 				if (dialogue)
 				{
-					dialogue.SetActive(false);
+					dialogue.GetComponent<TypedText>().Clear();
 				}
 			}
 		}

@@ -49,7 +49,7 @@ public class Chapter1ScreensTests
 	}
 
 	/// <summary>The loading screen's bar and text, as the scene holds them.</summary>
-	private static Transform LoadingObjects(GameObject screen)
+	internal static Transform LoadingObjects(GameObject screen)
 	{
 		GameObject bar = Child(screen, "load_bar");
 		Transform fill = Child(bar, "fill").transform;

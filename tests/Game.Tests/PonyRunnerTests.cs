@@ -150,10 +150,19 @@ public class PonyRunnerTests
 			Child(spawner.gameObject, "EnemySpawner").AddComponent<EnemySpawner>().enabled = false;
 			Child(spawner.gameObject, "RainParticles").AddComponent<ParticleSystem>();
 			foreach (string id in new[] { "Success", "Rage", "GameOver" }) Screen(id);
+			GameObject start = GameObject.Find("Start");
+			Child(start, "start").AddComponent<BoxCollider2D>().gameObject.AddComponent<MenuGeneric.MenuItem>();
+			Child(start, "options").AddComponent<SpriteRenderer>();
+			Child(start, "options_particles").AddComponent<ParticleSystem>();
+			Chapter1ScreensTests.LoadingObjects(Screen("Load"));
 		});
 		RunIntoAGate();
 		Assert.False(GameManager.progressFlags["firstTimePonyRunning"]);
 		Assert.Superset(new HashSet<string> { "MY GAME IS CHALLENGING BUT FAIR", "JUST SURRENDER YOUR SOUL" }, Lines("dialogue", 25f));
+		// Start loads the next run; the dialogue stays there for the hint.
+		ScreenSwitcher.instance.SwitchToScreen("Start");
+		EngineHost.Click(GameObject.Find("start"));
+		Assert.True(EngineHost.RunUntil(() => Current() == "Game", 6f));
 		// With lasers off, the second game over after the first run types the hint, the first does not.
 		RunIntoAGate();
 		Assert.Equal(new HashSet<string> { "" }, Lines("dialogue", 5f));
