@@ -60,8 +60,6 @@ public class LevelUpPuzzle : MonoBehaviour
         // otherwise pressing the bar opens the portal.
         if (exp == 99)
             StartCoroutine(Sequence2(true));
-        else
-            OnButtonPress(expBar.gameObject);
     }
 
     /// <summary>

@@ -182,11 +182,13 @@ public class AdventureTests
 		DialogueSequence quit = Seq("QuitPanelPuzzle");
 		Load5((map, _) =>
 		{
-			GameObject exp = Child(map, "ExpPuzzle"), bar = Add<BoxCollider2D>(exp, "expBar").gameObject, panel = Child(map, "QuitPanel"), box = Hidden(Child(panel, "box"));
+			GameObject exp = Child(map, "ExpPuzzle"), bar = Button(exp, "expBar"), panel = Child(map, "QuitPanel"), box = Hidden(Child(panel, "box"));
 			LevelUpPuzzle up = exp.AddComponent<LevelUpPuzzle>();
 			Set(Find("GameManager").GetComponent<GMPart5>(), "levelUpPuzzle", up);
 			Set(bar.AddComponent<LoadBar>(), "fill", Child(bar, "fill").transform);
-			SetAll(up, ("puzzle", Child(exp, "puzzle")), ("expBar", bar.GetComponent<LoadBar>()), ("levelText", Add<PITextMesh>(exp, "levelText")),
+			Child(map, "MapNodeExp");
+			Screen("Level3");
+			SetAll(up, ("particles", Add<ParticleSystem>(exp, "particles")), ("puzzle", Child(exp, "puzzle")), ("expBar", bar.GetComponent<LoadBar>()), ("levelText", Add<PITextMesh>(exp, "levelText")),
 				("expText", Add<MeshRenderer>(exp, "expText").gameObject.AddComponent<PITextMesh>()), ("rewardText", Add<RainbowText>(exp, "rewardText").gameObject.AddComponent<PITextMesh>()), ("portal", Portal(exp, "ExpPortal").AddComponent<PuzzlePortal>()));
 
 			quit.messageReceiver = panel;
@@ -196,7 +198,18 @@ public class AdventureTests
 
 			Hidden(Child(Child(map, "hiddenNode", -6f, 3f), "found"));
 			SetAll(Add<InvisibleNodesPuzzle>(map, "InvisibleNodes"), ("onPuzzleCompleteReceiver", map), ("nodes", new List<Transform> { map.transform.Find("hiddenNode") }));
-		}, Seq("ExpPuzzleSequence2"), quit);
+		}, Seq("ExpPuzzleSequence1"), Seq("ExpPuzzleSequence2"), quit);
+		// Back from the exp level with a point, the bar waits for a press to open the portal.
+		Go("WorldMap");
+		WorldMapController.instance.currentNode = Find("MapNodeExp").transform;
+		Go("Level3");
+		GMPart5.levelSuccessFlag = true;
+		Go("WorldMap");
+		Until(() => Find("expText").GetComponent<PITextMesh>().Text == "1");
+		Until(() => Chapter1ScreensTests.Playing("adventure"));
+		Assert.DoesNotContain("open", Find("ExpPortal").GetComponentInChildren<Animator>().triggers);
+		Click(Find("expBar"));
+		Assert.Contains("open", Find("ExpPortal").GetComponentInChildren<Animator>().triggers);
 		// A story level's own sequencer wakes after the map's; back on the map, the map's plays.
 		Go("WorldMap");
 		Frame();
