@@ -13,6 +13,13 @@ public class CodeVariable : MonoBehaviour
     public string varName;
     public int value;
 
+    Color textColor;
+
+    void Awake()
+    {
+        textColor = GetComponent<TextMesh>().color;
+    }
+
     public void UpdateText()
     {
         // Coroutines cannot start on an inactive object, so the update is skipped.
@@ -38,12 +45,11 @@ public class CodeVariable : MonoBehaviour
         // The coroutine moves the object down by the same amount, so overlapping calls each undo
         // only their own jump.
         transform.position += new Vector3(0f, JUMP_AMOUNT, 0f);
-        // If another update starts mid-flash, it caches white as the colour and restores white.
-        Color cachedColor = GetComponent<TextMesh>().color;
+        // The text's own colour is restored, even when another update started mid-flash.
         SetColors(Color.white);
         yield return new WaitForSeconds(0.3f);
         transform.position += new Vector3(0f, -JUMP_AMOUNT, 0f);
-        SetColors(cachedColor);
+        SetColors(textColor);
     }
 
     void SetColors(Color c)

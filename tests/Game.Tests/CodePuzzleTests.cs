@@ -45,6 +45,7 @@ public class CodePuzzleTests
 			pointer.AddComponent<SpriteRenderer>();
 			GameObject variable = new GameObject("X");
 			variable.AddComponent<TextMesh>().text = "X = 0";
+			variable.GetComponent<TextMesh>().color = Color.green;
 			variable.AddComponent<MeshRenderer>();
 			variable.AddComponent<RedBlueEffect>();
 			x = variable.AddComponent<CodeVariable>();
@@ -186,6 +187,13 @@ public class CodePuzzleTests
 		Steps(2);
 		Assert.Equal(Spot(0, 2), Pointer());
 		Assert.Equal(Spot(1, 1), (Vector2)program.transform.Find("Pointer(Clone)").position);
+
+		// Both pointers change the variable in one step; its flash ends in its own colour.
+		Build("text|RightSplit|x+1|text", "text|x+1|text");
+		Steps(2);
+		EngineHost.RunFor(0.35f);
+		Assert.Equal("X = 2", x.GetComponent<TextMesh>().text);
+		Assert.Equal(Color.green, x.GetComponent<TextMesh>().color);
 
 		Build("text|Teleport|text", "text|text|Teleport|text");
 		Steps(2);
