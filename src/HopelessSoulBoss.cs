@@ -71,8 +71,7 @@ public class HopelessSoulBoss : MonoBehaviour {
 	}
 
 	protected void ResetHealth() {
-		// Heals 4 per call, capped at MAX_HEALTH, so ten heals take an empty bar back to full.
-		this.health = Mathf.Min(MAX_HEALTH, this.health + 4);
+		this.health = MAX_HEALTH;
 	}
 
 	void OnTriggerStay(Collider col) {

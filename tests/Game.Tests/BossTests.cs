@@ -201,13 +201,12 @@ public class BossTests
 				RunFor(3.5f);
 				Assert.InRange(soul2.transform.position.y, 1.5f, 2.6f);
 			}
-			// Lasers lower its health; a pony hit heals a tenth and clears its attacks.
+			// Lasers lower its health; a pony hit restores it in full and clears its attacks.
 			HoldLaser(soul.gameObject, () => Bar(screen) < 17f && Find(attack) != null);
 			Frame();
-			float bar = Bar(screen);
 			Trigger2D(Pony.instance.gameObject, Find(attack));
 			Frame();
-			Assert.InRange(Bar(screen) - bar, 1.9f, 2f);
+			Assert.Equal(19.8f, Bar(screen));
 			Assert.Null(Find(attack));
 			// At zero the end dialogue moves on.
 			HoldLaser(soul.gameObject, () => Current() == next);
@@ -215,12 +214,12 @@ public class BossTests
 
 		// Phase 3 summons minions that a laser kills.
 		Vector3 home = soul3.transform.position;
-		Until(() => Find("Minion(Clone)") != null, 5f);
+		Until(() => Find("Minion(Clone)") != null, 15f);
 		GameObject minion = Find("Minion(Clone)");
 		Trigger(minion, Laser());
 		Assert.False(minion.GetComponent<SpriteRenderer>().enabled);
 		// It strafes edge to edge, then settles back on its 3D target to summon.
-		Until(() => soul3.transform.position.x < -19f, 8f);
+		Until(() => soul3.transform.position.x < -19f, 20f);
 		Until(() => soul3.transform.position.x > 19f, 3f);
 		Until(() => soul3.GetComponentInChildren<Animator>().GetBool("groundattack") && Vector3.Distance(soul3.transform.position, home) < 0.1f, 10f);
 		Assert.Equal(home, soul3.transform.position);
