@@ -63,7 +63,7 @@ public class MouseDodge : MonoBehaviour
         }
     }
 
-    void OnMouseOver()
+    void Dodge()
     {
         // Once all three puzzles are done, hovering no longer moves the figure.
         if (puzzleProgress >= 3)
@@ -147,7 +147,7 @@ public class MouseDodge : MonoBehaviour
             // The hovering flag makes each entry into the collider count once, not once per frame.
             if (!hovering)
             {
-                OnMouseOver();
+                Dodge();
             }
 
             hovering = true;

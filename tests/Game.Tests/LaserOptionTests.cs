@@ -105,6 +105,11 @@ public class LaserOptionTests
 		}
 		Assert.Contains("I WON'T LET YOU CHEAT AT MY GAME", Lines("dialogue", 5.1f));
 		Assert.True(InvisiblePortals.instance.enabled);
+		// Resting on the figure counts once, not once a frame.
+		Assert.True(EngineHost.RunUntil(() => body.enabled, 3f));
+		EngineHost.Hover(figure);
+		EngineHost.Frame();
+		Assert.Equal(4, EngineHost.Get(figure.GetComponent<MouseDodge>(), "progress"));
 
 		// Each hidden portal opens once the mouse rests on it, and its puzzle brings the figure back.
 		foreach (Transform portal in portals)
