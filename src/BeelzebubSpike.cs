@@ -91,9 +91,9 @@ public class BeelzebubSpike : MonoBehaviour {
 		}
 		transform.rotation = Quaternion.Euler(0, 0, Mathf.Lerp(transform.rotation.eulerAngles.z, intendedZRotation, Time.deltaTime * 5));
 
-		// On first arrival the spike stops and activates. It then waits waitTime before homing.
-		// Speed doubles on each such cycle.
-		if (Vector2.Distance(transform.position, intendedPosition) < 0.2f) {
+		// On first arrival the spike stops and activates. It then waits waitTime before homing,
+		// wherever its target has gone meanwhile. Speed doubles on each such cycle.
+		if (waiting || Vector2.Distance(transform.position, intendedPosition) < 0.2f) {
 			intendedZRotation = CustomMath.WrapAngle(angle);
 			if (!waiting) {
 				waiting = true;
