@@ -33,6 +33,7 @@ public class BeelzebubSpike : MonoBehaviour {
 		this.speed = speed;
 		this.hoverPosition = hoverPosition;
 		this.hoverDistance = hoverDistance;
+		intendedPosition = (Vector2)Pony.instance.transform.position + hoverPosition.normalized * hoverDistance;
 
 		float angle = CustomMath.WrapAngle((180 / Mathf.PI) * CustomMath.GetAngleOnCircle(transform.position, intendedPosition) - 90);
 		intendedZRotation = CustomMath.WrapAngle(angle);
@@ -89,7 +90,7 @@ public class BeelzebubSpike : MonoBehaviour {
 		if (!waiting) {
 			transform.position = (Vector2)transform.position + (intendedPosition - (Vector2)transform.position).normalized * Time.deltaTime * speed;
 		}
-		transform.rotation = Quaternion.Euler(0, 0, Mathf.Lerp(transform.rotation.eulerAngles.z, intendedZRotation, Time.deltaTime * 5));
+		transform.rotation = Quaternion.Euler(0, 0, Mathf.LerpAngle(transform.rotation.eulerAngles.z, intendedZRotation, Time.deltaTime * 5));
 
 		// On first arrival the spike stops and activates. It then waits waitTime before homing,
 		// wherever its target has gone meanwhile. Speed doubles on each such cycle.

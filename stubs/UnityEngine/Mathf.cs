@@ -40,6 +40,13 @@ namespace UnityEngine
 		{
 			return a + (b - a) * Clamp01(t);
 		}
+
+		/// <summary>Lerps the short way round, across 360 degrees.</summary>
+		public static float LerpAngle(float a, float b, float t)
+		{
+			float delta = ((b - a) % 360f + 540f) % 360f - 180f;
+			return a + delta * Clamp01(t);
+		}
 	}
 
 	/// <summary>Seeded again by EngineHost.Reset, so runs repeat.</summary>
