@@ -86,10 +86,10 @@ public class DispensingBlockPuzzle : MonoBehaviour
         if (dispenser.currentBlock != null)
             daemon.GrabBlock(dispenser.currentBlock);
 
-        // Stopping earlier coroutines keeps only one pending dispense, so rapid grabs never queue
-        // extra blocks.
-        StopAllCoroutines();
-        StartCoroutine(WaitThenDispense());
+        // Stopping the earlier dispense keeps only one pending, so rapid grabs never queue extra
+        // blocks.
+        StopCoroutine("WaitThenDispense");
+        StartCoroutine("WaitThenDispense");
     }
 
     protected IEnumerator WaitThenDispense()
