@@ -174,9 +174,9 @@ public class ProjectileEnemy : MonoBehaviour
             // Fire in random direction
             if (hand != null)
             {
-                // The arm-to-hand difference scaled by 20 serves as a far-off target point along
-                // the arm's direction.
-                projectile.GetComponent<BaseProjectile>().SetTarget((arm.transform.position - hand.transform.position) * 20f);
+                // A point 20 arm-lengths past the hand serves as a far-off target along the arm's
+                // direction.
+                projectile.GetComponent<BaseProjectile>().SetTarget(hand.transform.position + (hand.transform.position - arm.transform.position) * 20f);
             }
         }
 
