@@ -213,7 +213,7 @@ public class ZombieLouey : MonoBehaviour
     	else MoveToPosition(new Vector2(CustomMath.RandomValueInRange(-2f, 14f), CustomMath.RandomValueInRange(-1f, 4.5f)));
     	
     	yield return new WaitForSeconds(0.5f);
-    	GetComponent<BoxCollider2D>().enabled = true;
+    	GetComponent<BoxCollider2D>().enabled = !disabled;
     	SetColorRecursive(Color.white);
     }
 
