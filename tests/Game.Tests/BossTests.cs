@@ -111,10 +111,8 @@ public class BossTests
 		Assert.Equal(3, spikes.Length);
 		// A spike that reaches the pony waits, then homes in again wherever the pony has gone.
 		Until(() => Vector2.Distance(spikes[1].transform.position, Pony.instance.transform.position) < 0.2f, 6f);
-		Console.WriteLine("DBG " + spikes[1].transform.position + " " + Pony.instance.transform.position + " w=" + Get(spikes[1], "waiting") + " h=" + Get(spikes[1], "homing"));
 		Pony.instance.MoveToXPosition(0f, 10f);
 		RunFor(1f);
-		for (int i = 0; i < 20; i++) { Frame(); Console.WriteLine("DBG " + spikes[1].transform.position + " " + Pony.instance.transform.position + " w=" + Get(spikes[1], "waiting") + " h=" + Get(spikes[1], "homing")); }
 		Until(() => Vector2.Distance(spikes[1].transform.position, Pony.instance.transform.position) < 0.2f, 3f);
 
 		// A spike on the pony resets: a fresh boss, a fresh pony from the left.
