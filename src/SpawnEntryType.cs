@@ -1,0 +1,12 @@
+public enum SpawnEntryType
+{
+    FlyingEnemyStart,
+    FlyingEnemyStop,
+    ProjectileEnemySpawn,
+    MovingProjEnemySpawn,
+    GlitchedEnemiesStart,
+    MoreGlitchedEnemiesStart,
+    AllGlitchedEnemiesStart,
+    FlyingEnemyReset,
+
+}
