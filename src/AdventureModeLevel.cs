@@ -70,9 +70,9 @@ public class AdventureModeLevel : MonoBehaviour
 		if (Application.loadedLevelName == "game_PART5" && ScreenSwitcher.instance.GetCurrentScreen() == "Level1") {
 					// Part 5 Level 1 overrides enableLasers with the lasersFixed flag on the new
 					// pony's head.
-					pony.GetComponentInChildren<PonyHead>().lasersEnabled = (bool)GameManager.progressFlags["lasersFixed"];
+					pony.GetComponentInChildren<PonyHead>().lasersEnabled = GameManager.progressFlags["lasersFixed"];
 				}
-		if (Application.loadedLevelName == "game_PART5" && (bool)GameManager.progressFlags["wingsUnlocked"] == true){
+		if (Application.loadedLevelName == "game_PART5" && GameManager.progressFlags["wingsUnlocked"]){
 			Pony.instance.wingsEnabled = true;
 		}
 

@@ -40,7 +40,7 @@ public class ChapelDestructible : MonoBehaviour
 		base.GetComponent<SpriteRenderer>().enabled = false;
 		base.GetComponent<BoxCollider2D>().enabled = false;
 		base.GetComponent<RedBlueEffect>().Hide();
-		if ((bool)GetComponent<BlinkingText>())
+		if (GetComponent<BlinkingText>())
 		{
 			GetComponent<BlinkingText>().enabled = false;
 		}

@@ -124,7 +124,7 @@ public class CreditsScroller : MonoBehaviour
 			item.transform.position = base.transform.position;
 			// Line i sits 0.75 * i units below the scroller. For example, line 10 is 7.5 units
 			// down.
-			item.transform.position -= new Vector3(0f, 0.75f * (float)i);
+			item.transform.position -= new Vector3(0f, 0.75f * i);
 		}
 	}
 }

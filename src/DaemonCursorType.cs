@@ -33,7 +33,7 @@ public class DaemonCursorType : MonoBehaviour
                 // Each key waits until the cursor is within GOAL_REACHED_DIST of its target or
                 // half a second has passed, so a cursor that never arrives cannot stall the
                 // message.
-                while(Vector2.Distance((Vector2)transform.position, cursor.intendedPosition) >= DaemonCursor.GOAL_REACHED_DIST && timeOutTimer < timeOut)
+                while(Vector2.Distance(transform.position, cursor.intendedPosition) >= DaemonCursor.GOAL_REACHED_DIST && timeOutTimer < timeOut)
                 {
                     timeOutTimer += Time.deltaTime;
                     yield return new WaitForEndOfFrame();

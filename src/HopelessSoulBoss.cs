@@ -36,7 +36,7 @@ public class HopelessSoulBoss : MonoBehaviour {
 		}
 
 		// Full health gives a bar 19.8 wide; at 10 of 40 health it is 4.95.
-		float healthBarWidth = (float)19.8 * (this.health / MAX_HEALTH);
+		float healthBarWidth = 19.8f * (this.health / MAX_HEALTH);
 		this.healthBar.transform.localScale = new Vector2(healthBarWidth, this.healthBar.transform.localScale.y);
 	}
 

@@ -66,7 +66,7 @@ public class HopelessSoulPhase3 : HopelessSoulBoss {
 			this.transform.position = this.intendedPosition3D;
 		}
 
-		float healthBarWidth = (float)19.8 * (this.health / MAX_HEALTH);
+		float healthBarWidth = 19.8f * (this.health / MAX_HEALTH);
 		this.healthBar.transform.localScale = new Vector2(healthBarWidth, this.healthBar.transform.localScale.y);
 	}
 

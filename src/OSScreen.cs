@@ -148,14 +148,14 @@ public class OSScreen : MonoBehaviour
 		}
 		c.AddMessage(message);
 		// The boolean check covers soulChat after it is destroyed in satan case 2.
-		if ((bool)soulChat && c == soulChat.GetComponentInChildren<ChatBox>())
+		if (soulChat && c == soulChat.GetComponentInChildren<ChatBox>())
 		{
 			AudioController.Instance.PlaySound("soul_voice");
 			// Every message sets the input flag. A non-final message clears it, and the message
 			// with finishSegment true re-opens input. That final message needs the longest delay.
 			processInputSoul = finishSegment;
 		}
-		if ((bool)satanChat && c == satanChat.GetComponentInChildren<ChatBox>())
+		if (satanChat && c == satanChat.GetComponentInChildren<ChatBox>())
 		{
 			AudioController.Instance.PlaySoundWithPitch("satan_voice", 0.95f, 1f);
 			processInputSatan = finishSegment;
