@@ -37,16 +37,16 @@ public class ChapelDestructible : MonoBehaviour
 	{
 		ScreenEffects.instance.QuickFlash();
 		// Only the renderers and collider are disabled, so the object and its script stay alive.
-		base.GetComponent<SpriteRenderer>().enabled = false;
-		base.GetComponent<BoxCollider2D>().enabled = false;
-		base.GetComponent<RedBlueEffect>().Hide();
+		GetComponent<SpriteRenderer>().enabled = false;
+		GetComponent<BoxCollider2D>().enabled = false;
+		GetComponent<RedBlueEffect>().Hide();
 		if (GetComponent<BlinkingText>())
 		{
 			GetComponent<BlinkingText>().enabled = false;
 		}
-		GameObject deathParticles = Object.Instantiate(LaserOptionScreen.instance.deathParticles);
+		GameObject deathParticles = Instantiate(LaserOptionScreen.instance.deathParticles);
 		deathParticles.gameObject.SetActive(true);
-		deathParticles.transform.position = base.transform.position;
+		deathParticles.transform.position = transform.position;
 		deathParticles.GetComponent<ParticleSystem>().Play();
 		AudioController.Instance.PlaySound("destroy");
 	}

@@ -93,7 +93,7 @@ public class CreditsScroller : MonoBehaviour
 		// Each call starts another timer coroutine; earlier ones are not stopped.
 		StartCoroutine(RevealBackButton());
 		backButton.SetActive(false);
-		base.transform.localPosition = new Vector2(0f, 0f);
+		transform.localPosition = new Vector2(0f, 0f);
 	}
 
 	private IEnumerator RevealBackButton()
@@ -108,7 +108,7 @@ public class CreditsScroller : MonoBehaviour
 		if (!PauseMenu.paused)
 		{
 			// Scrolling uses world position and stops while the game is paused.
-			base.transform.position += new Vector3(0f, speed * Time.deltaTime);
+			transform.position += new Vector3(0f, speed * Time.deltaTime);
 		}
 	}
 
@@ -116,12 +116,12 @@ public class CreditsScroller : MonoBehaviour
 	{
 		for (int i = 0; i < credits.Count; i++)
 		{
-			GameObject item = Object.Instantiate(textObject);
+			GameObject item = Instantiate(textObject);
 			item.SetActive(true);
 			item.GetComponent<TriText>().ChangeText(credits[i]);
 			// The parent is set before positioning, so each line moves with the scroller.
-			item.transform.parent = base.transform;
-			item.transform.position = base.transform.position;
+			item.transform.parent = transform;
+			item.transform.position = transform.position;
 			// Line i sits 0.75 * i units below the scroller. For example, line 10 is 7.5 units
 			// down.
 			item.transform.position -= new Vector3(0f, 0.75f * i);

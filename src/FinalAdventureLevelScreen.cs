@@ -11,8 +11,6 @@ public class FinalAdventureLevelScreen : MonoBehaviour
 	[SerializeField]
 	private GameObject scrollingBG;
 
-	static Dictionary<string, int> hf;
-
 	void Start()
 	{
 		GameObject screenCamera = GameObject.Find("ScreenCamera");

@@ -21,9 +21,9 @@ public class HiddenButtonDestroyOnClick : MonoBehaviour
 	{
 		// The press message may refer to another button. The object is destroyed only when its own
 		// button is pressed.
-		if (button == base.gameObject)
+		if (button == gameObject)
 		{
-			Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 

@@ -25,7 +25,7 @@ public class HiddenPortalButton : MonoBehaviour
 
 	public void Reset()
 	{
-		base.enabled = true;
+		enabled = true;
 		sR.sprite = originalSprite;
 		sR.color = originalColor;
 		GetComponent<RedBlueEffect>().UpdateEffect();
@@ -62,7 +62,7 @@ public class HiddenPortalButton : MonoBehaviour
 			sR.sprite = switchToSprite;
 			GetComponent<RedBlueEffect>().UpdateEffect();
 			// Disabling the component stops further clicks until Reset re-enables it.
-			base.enabled = false;
+			enabled = false;
 		}
 	}
 }

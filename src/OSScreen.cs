@@ -54,7 +54,7 @@ public class OSScreen : MonoBehaviour
 		if (!PauseMenu.paused && forcingCursor && ponyIcon.OverlapPoint(Cursor.instance.transform.position))
 		{
 			StartCoroutine(ExitSequence());
-			base.enabled = false;
+			enabled = false;
 		}
 	}
 
@@ -317,7 +317,7 @@ public class OSScreen : MonoBehaviour
 		}
 		else
 		{
-			if (!(window == satanChat))
+			if (window != satanChat)
 			{
 				return;
 			}
@@ -354,7 +354,7 @@ public class OSScreen : MonoBehaviour
 				StartCoroutine(AddMessageDelayed(soulChat.GetComponentInChildren<ChatBox>(), "<h0peles$0uL> Hey, wait!", 9.5f));
 				// The soul window is destroyed at 10.5 seconds, after its last message at 9.5
 				// seconds.
-				Object.Destroy(soulChat.gameObject, 10.5f);
+				Destroy(soulChat.gameObject, 10.5f);
 				StartCoroutine(AddMessageDelayed(chatBox, "<1U©iF#r> You are mine now", 12.5f));
 				StartCoroutine(AddMessageDelayed(chatBox, "<1U©iF#r> Say 'yes master'", 13.5f, true));
 				// The input field is pre-filled with the expected answer for case 3.

@@ -20,7 +20,7 @@ public class SecretScene : MonoBehaviour
 		switch (key)
 		{
 		case 2:
-			StartCoroutine(GetComponent<DesignTools.DialogueSequencer>().DoSequence(1));
+			StartCoroutine(GetComponent<DialogueSequencer>().DoSequence(1));
 			break;
 
 		case 666:
@@ -29,7 +29,7 @@ public class SecretScene : MonoBehaviour
 			break;
 
 		default:
-			StartCoroutine(GetComponent<DesignTools.DialogueSequencer>().DoSequence(0));
+			StartCoroutine(GetComponent<DialogueSequencer>().DoSequence(0));
 			break;
 		}
 

@@ -21,9 +21,9 @@ public class TallyDisplay : MonoBehaviour {
 		}
 		if (count > 5) {
 			// The clone copies this object, so it repeats the recursion on count - 5.
-			GameObject item = Object.Instantiate(base.gameObject);
-			item.transform.parent = base.transform.parent;
-			item.transform.localPosition = (Vector2)base.transform.localPosition + tallySpacing;
+			GameObject item = Instantiate(gameObject);
+			item.transform.parent = transform.parent;
+			item.transform.localPosition = (Vector2)transform.localPosition + tallySpacing;
 			item.GetComponent<TallyDisplay>().DisplayTally(count - 5);
 		}
 	}
