@@ -35,7 +35,7 @@ public class BeelzebubSpike : MonoBehaviour {
 		this.hoverDistance = hoverDistance;
 		intendedPosition = (Vector2)Pony.instance.transform.position + hoverPosition.normalized * hoverDistance;
 
-		float angle = CustomMath.WrapAngle((180 / Mathf.PI) * CustomMath.GetAngleOnCircle(transform.position, intendedPosition) - 90);
+		float angle = CustomMath.WrapAngle(Mathf.Rad2Deg * CustomMath.GetAngleOnCircle(transform.position, intendedPosition) - 90);
 		intendedZRotation = CustomMath.WrapAngle(angle);
 		transform.rotation = Quaternion.Euler(0, 0, intendedZRotation);
 		GetComponent<BoxCollider2D>().enabled = false;
@@ -75,7 +75,7 @@ public class BeelzebubSpike : MonoBehaviour {
 		}
 
 		//get angle to pony
-		float angle = CustomMath.WrapAngle((180 / Mathf.PI) * CustomMath.GetAngleOnCircle(transform.position, Pony.instance.transform.position) - 90);
+		float angle = CustomMath.WrapAngle(Mathf.Rad2Deg * CustomMath.GetAngleOnCircle(transform.position, Pony.instance.transform.position) - 90);
 		if (homing) {
 			intendedPosition = Pony.instance.transform.position;
 			intendedZRotation = CustomMath.WrapAngle(angle);

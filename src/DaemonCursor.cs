@@ -44,7 +44,7 @@ public class DaemonCursor : MonoBehaviour
                 if (Vector2.Distance(intendedPosition, Cursor.instance.transform.position) < DODGE_PLAYER_MIN_DIST)
                 {
                     //move away from the player
-                    Vector2 direction = ((Vector2)transform.position - (Vector2)Cursor.instance.transform.position).normalized * 1f / 2f * 5f;
+                    Vector2 direction = ((Vector2)transform.position - (Vector2)Cursor.instance.transform.position).normalized * 2.5f;
                     intendedPosition = (Vector2)transform.position + direction;
                 }
                 break;

@@ -13,7 +13,7 @@ public class GMPart6 : GameManager
 		{
 			progressFlags = new System.Collections.Generic.Dictionary<string,bool>
 			{
-				{" ",false}
+				{FLAG_1,false}
 			};
 		}
 	}

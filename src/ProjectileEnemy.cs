@@ -286,8 +286,6 @@ public class ProjectileEnemy : MonoBehaviour
         switch (attackState)
         {
             case AttackState.Idle:
-                // idleStateTime and aimWaitTime are hardcoded rather than IDLE_TIME and AIM_TIME,
-                // so changing those constants has no effect.
                 float idleStateTime;
 
                 // Point straight down
@@ -297,7 +295,7 @@ public class ProjectileEnemy : MonoBehaviour
                     intendedZRotation = IDLE_ARM_ROTATION;
 
                     // Wait a second before considering aiming
-                    idleStateTime = 1f;
+                    idleStateTime = IDLE_TIME;
                 }
                 else
                 {
@@ -305,7 +303,7 @@ public class ProjectileEnemy : MonoBehaviour
                     intendedZRotation = Random.value * 360f;
 
                     // Wait a third of a second before considering aiming
-                    idleStateTime = 0.33333334f;
+                    idleStateTime = IDLE_TIME / 3f;
                 }
 
                 if (stateTimer > idleStateTime)
@@ -325,14 +323,14 @@ public class ProjectileEnemy : MonoBehaviour
                     angle = CustomMath.WrapAngle(Mathf.Rad2Deg * CustomMath.GetAngleOnCircle(transform.position, Pony.instance.transform.position) - 90f);
                     
                     // Wait 2 seconds aiming
-                    aimWaitTime = 2f;
+                    aimWaitTime = AIM_TIME;
                 }
                 else
                 {
                     // Point in random direction
                     angle = Random.value * 360f;
                     // A glitching turret aims for a third of the normal time.
-                    aimWaitTime = 0.6666667f;
+                    aimWaitTime = AIM_TIME / 3f;
                 }
 
                 // Subtracts 45 degrees, probably to allow for the way the arm sprite is drawn.

@@ -126,7 +126,7 @@ public class SearchToolPuzzle : MonoBehaviour
             return;
 
         // The refresh interval shrinks from 0.5 s at slider 0 to 0 at slider 1.
-        refreshSpeed = 0.5f - speedSlider.sliderAmount * 0.5f;
+        refreshSpeed = MAX_REFRESH_TIME - speedSlider.sliderAmount * MAX_REFRESH_TIME;
 
         timer += Time.deltaTime;
 
