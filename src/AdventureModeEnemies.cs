@@ -87,17 +87,17 @@ public class AdventureModeEnemies : MonoBehaviour
 						flyingEnemySpawner.Reset();
 						break;
 					case SpawnEntryType.ProjectileEnemySpawn:
-						GameObject projectileEnemy_1 = Instantiate(projectileEnemyPrefab);
+						GameObject projectileEnemy = Instantiate(projectileEnemyPrefab);
 						// Spawns at x = 10, keeping the prefab's own height.
-						projectileEnemy_1.transform.position = new Vector2(10, projectileEnemy_1.transform.position.y);
-						projectileEnemy_1.transform.parent = transform.parent;
-						spawnedEnemies.Add(projectileEnemy_1);
+						projectileEnemy.transform.position = new Vector2(10, projectileEnemy.transform.position.y);
+						projectileEnemy.transform.parent = transform.parent;
+						spawnedEnemies.Add(projectileEnemy);
 						break;
 					case SpawnEntryType.MovingProjEnemySpawn:
-						GameObject projectileEnemy_2 = Instantiate(movingProjectileEnemyPrefab);
-						projectileEnemy_2.transform.position = new Vector2(10, projectileEnemy_2.transform.position.y);
-						projectileEnemy_2.transform.parent = transform.parent;
-						spawnedEnemies.Add(projectileEnemy_2);
+						GameObject movingProjectileEnemy = Instantiate(movingProjectileEnemyPrefab);
+						movingProjectileEnemy.transform.position = new Vector2(10, movingProjectileEnemy.transform.position.y);
+						movingProjectileEnemy.transform.parent = transform.parent;
+						spawnedEnemies.Add(movingProjectileEnemy);
 						break;
 				}
 

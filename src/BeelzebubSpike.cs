@@ -83,8 +83,8 @@ public class BeelzebubSpike : MonoBehaviour {
 		else if (!waiting) {
 			// hoverPosition acts as a direction from the pony. For example, (1,1) with distance 4
 			// gives a point about (2.83, 2.83) from the pony.
-			Vector2 odirection = (Vector2)Pony.instance.transform.position + hoverPosition;
-			intendedPosition = (Vector2)Pony.instance.transform.position + (odirection - (Vector2)Pony.instance.transform.position).normalized * hoverDistance;
+			Vector2 rawHoverPoint = (Vector2)Pony.instance.transform.position + hoverPosition;
+			intendedPosition = (Vector2)Pony.instance.transform.position + (rawHoverPoint - (Vector2)Pony.instance.transform.position).normalized * hoverDistance;
 		}
 
 		if (!waiting) {

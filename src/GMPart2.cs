@@ -127,9 +127,9 @@ public class GMPart2 : GameManager
 		// both flags are true, in whichever order they were placed.
 		if (progressFlags["advancedPlaced"] && progressFlags["optionsPlaced"])
 		{
-			GameObject llk = GameObject.Find("advanced_options");
-			llk.GetComponent<Renderer>().enabled = true;
-			llk.GetComponent<Collider2D>().enabled = true;
+			GameObject advancedOptions = GameObject.Find("advanced_options");
+			advancedOptions.GetComponent<Renderer>().enabled = true;
+			advancedOptions.GetComponent<Collider2D>().enabled = true;
 			GameObject.Find("labyrinth_door").GetComponent<SpriteRenderer>().enabled = true;
 			ScreenEffects.instance.Glitch(0.2f, true);
 		}
@@ -178,10 +178,10 @@ public class GMPart2 : GameManager
             // Once ticket 9 is found its hidden portal is made unclickable so it cannot be reused.
             if (TicketManager.instance.IsTicketFound(9))
             {
-                GameObject llama = GameObject.Find("HiddenPortalPony");
-                if (llama != null && llama.GetComponent<BoxCollider2D>() != null)
+                GameObject hiddenPortalPony = GameObject.Find("HiddenPortalPony");
+                if (hiddenPortalPony != null && hiddenPortalPony.GetComponent<BoxCollider2D>() != null)
                 {
-                    llama.GetComponent<BoxCollider2D>().enabled = false;
+                    hiddenPortalPony.GetComponent<BoxCollider2D>().enabled = false;
                 }
             }
 			break;
@@ -225,10 +225,10 @@ public class GMPart2 : GameManager
 		
 		// Every button press resets the hidden portal, so its progress only survives presses made
 		// on it directly.
-		GameObject llHPP = GameObject.Find("HiddenPortalPony");
-		if (llHPP)
+		GameObject hiddenPortalPony = GameObject.Find("HiddenPortalPony");
+		if (hiddenPortalPony)
 		{
-			llHPP.GetComponent<HiddenPortalButton>().Reset();
+			hiddenPortalPony.GetComponent<HiddenPortalButton>().Reset();
 		}
 		
 		

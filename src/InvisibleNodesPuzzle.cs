@@ -63,19 +63,19 @@ public class InvisibleNodesPuzzle : MonoBehaviour
 			float d = Vector2.Distance(p, target.position);
 			// Closeness from 0 to 10: at distance 0 it is 10, at d = 1 it is 10 - 4^0.75, about
 			// 7.17, and it clamps to 0 from about d = 5.4 onward.
-			float m = Mathf.Clamp(10f - Mathf.Pow(d * 4f, 0.75f), 0f, 10f);
+			float closeness = Mathf.Clamp(10f - Mathf.Pow(d * 4f, 0.75f), 0f, 10f);
 			
 			// Only some nodes have a hint; its scale runs from 0 to 1 as the mouse gets closer.
 			if (target.FindChild(VISUAL_HINT_NAME))
-				target.FindChild(VISUAL_HINT_NAME).localScale = new Vector2(m * 0.1f, m * 0.1f);
+				target.FindChild(VISUAL_HINT_NAME).localScale = new Vector2(closeness * 0.1f, closeness * 0.1f);
 			
 			if (shakeCamera)
 			{
-				ScreenEffects.instance.SetJitterMagnitude(m);
+				ScreenEffects.instance.SetJitterMagnitude(closeness);
 			}
 			if (changeVolume)
 			{
-                GetComponent<AudioSource>().volume = m / 10f;
+                GetComponent<AudioSource>().volume = closeness / 10f;
 			}
 			
 			

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class OSScreen : MonoBehaviour
 {
-	private const string userName = "<h0peles$0uL> ";
+	private const string soulName = "<h0peles$0uL> ";
 
 	private const string satanName = "<1U©iF#r> ";
 
@@ -80,14 +80,14 @@ public class OSScreen : MonoBehaviour
 		ScreenEffects.instance.Flash();
 		yield return new WaitForSeconds(0.5f);
 		ScreenEffects.instance.Flash();
-		GameObject cam = GameObject.Find("ScreenCamera");
-		GameObject cam2 = GameObject.Find("BackCamera");
-		cam.SetActive(false);
-		cam2.SetActive(false);
+		GameObject screenCamera = GameObject.Find("ScreenCamera");
+		GameObject backCamera = GameObject.Find("BackCamera");
+		screenCamera.SetActive(false);
+		backCamera.SetActive(false);
 		yield return new WaitForSeconds(1f);
 		ScreenEffects.instance.Flash();
-		cam.SetActive(true);
-		cam2.SetActive(true);
+		screenCamera.SetActive(true);
+		backCamera.SetActive(true);
 		gameWindow.SetActive(true);
 		yield return new WaitForSeconds(1f);
 		ScreenEffects.instance.Flash();
@@ -261,7 +261,7 @@ public class OSScreen : MonoBehaviour
 					{
 						StartCoroutine(AddMessageDelayed(chatBox, "<h0peles$0uL> Again", 2f));
 					}
-					StartCoroutine(AddMessageDelayed(chatBox, userName + GameData.playerName + ", I am a prisoner of this machine.", 5f));
+					StartCoroutine(AddMessageDelayed(chatBox, soulName + GameData.playerName + ", I am a prisoner of this machine.", 5f));
 					StartCoroutine(AddMessageDelayed(chatBox, "<h0peles$0uL> I do not want you to panic, but it is possible that we may share the same fate", 10f));
 					StartCoroutine(AddMessageDelayed(chatBox, "<h0peles$0uL> I have a plan but I do not have the means to execute it", 15f));
 					StartCoroutine(AddMessageDelayed(chatBox, "<h0peles$0uL> You must help me " + GameData.playerName, 18f));

@@ -56,7 +56,7 @@ public class SearchToolPuzzle : MonoBehaviour
         "T.exe - 80%",
         "PonyIsland.exe - 1%"
     };
-    private float refreshSpeed;
+    private float refreshInterval;
     private float searchAccuracy;
     private bool searchSecurity;
     private bool leastToGreatest;
@@ -103,12 +103,12 @@ public class SearchToolPuzzle : MonoBehaviour
 
         for (int i = 0; i < garbledList.Count; ++i)
         {
-            // Each entry is replaced with a probability of 1 in num. With slider 0.35, num is 3,
-            // so about a third of the names garble. When num is 0 or 1, Random.Range returns 0, so
-            // every entry garbles.
-            int num = (int)(10f * accuracySlider.sliderAmount);
+            // Each entry is replaced with a probability of 1 in garbleOdds. With slider 0.35,
+            // garbleOdds is 3, so about a third of the names garble. When garbleOdds is 0 or 1,
+            // Random.Range returns 0, so every entry garbles.
+            int garbleOdds = (int)(10f * accuracySlider.sliderAmount);
 
-            if (Random.Range(0, num) == 0)
+            if (Random.Range(0, garbleOdds) == 0)
             {
                 string newName = string.Empty;
                 for (int j = 0; j < GARBLED_STRING_LENGTH; ++j)
@@ -126,11 +126,11 @@ public class SearchToolPuzzle : MonoBehaviour
             return;
 
         // The refresh interval shrinks from 0.5 s at slider 0 to 0 at slider 1.
-        refreshSpeed = MAX_REFRESH_TIME - speedSlider.sliderAmount * MAX_REFRESH_TIME;
+        refreshInterval = MAX_REFRESH_TIME - speedSlider.sliderAmount * MAX_REFRESH_TIME;
 
         timer += Time.deltaTime;
 
-        if (timer > refreshSpeed)
+        if (timer > refreshInterval)
         {
             timer = 0;
             GarbleList();

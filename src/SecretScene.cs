@@ -15,9 +15,7 @@ public class SecretScene : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
-		int key = PlayerPrefs.GetInt("DO NOT SET TO 1!!!");
-		
-		switch (key)
+		switch (PlayerPrefs.GetInt("DO NOT SET TO 1!!!"))
 		{
 		case 2:
 			StartCoroutine(GetComponent<DialogueSequencer>().DoSequence(1));

@@ -123,15 +123,15 @@ public class SettlersMinigame : MonoBehaviour
                 break;
         }
 
-        // Exactly three resources must sit at 6 at once. A fourth at 6 makes num 4 and does not
-        // count.
-        int num = 0;
+        // Exactly three resources must sit at 6 at once. A fourth at 6 makes resourcesAtSix 4 and
+        // does not count.
+        int resourcesAtSix = 0;
         for (int i = 0; i < 5; ++i)
         {
             if (resources[(Resource)i] == 6)
-                num++;
+                resourcesAtSix++;
         }
-        if (num == 3)
+        if (resourcesAtSix == 3)
         {
             ScreenEffects.instance.Glitch(0.25f, true);
 
@@ -143,9 +143,9 @@ public class SettlersMinigame : MonoBehaviour
         }
     }
 
-    private void ChangeResource(Resource r, int i)
+    private void ChangeResource(Resource r, int amount)
     {
-        resources[r] += i;
+        resources[r] += amount;
 
         // Each label is a child named after the lower-case resource name, such as "wood".
         PITextMesh pt = transform.FindChild(r.ToString().ToLower()).GetComponent<PITextMesh>();
