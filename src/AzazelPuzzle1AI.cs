@@ -23,23 +23,23 @@ public class AzazelPuzzle1AI : MonoBehaviour
             switch (daemon.currentBehaviour)
             {
                 case DaemonCursorBehaviour.Idle:
-                    CodeBlock closestBlock = null;
+                    CodeBlock farthestBlock = null;
                     // The larger distance is kept, so this picks the unslotted block farthest from
                     // the player's cursor. If every block is slotted, null is passed to GrabBlock.
-                    float closestDist = float.MinValue;
+                    float farthestDist = float.MinValue;
 
                     foreach (CodeBlock block in program.blocks)
                     {
-                        float tempDist = Vector2.Distance(Cursor.instance.transform.position, block.transform.position);
+                        float dist = Vector2.Distance(Cursor.instance.transform.position, block.transform.position);
 
-                        if (!block.slotted && tempDist > closestDist)
+                        if (!block.slotted && dist > farthestDist)
                         {
-                            closestDist = tempDist;
-                            closestBlock = block;
+                            farthestDist = dist;
+                            farthestBlock = block;
                         }
                     }
 
-                    daemon.GrabBlock(closestBlock);
+                    daemon.GrabBlock(farthestBlock);
                     break;
                 case DaemonCursorBehaviour.HoldingBlock:
                     foreach (List<CodeLine> thread in program.threads)

@@ -11,17 +11,17 @@ public class AzazelPuzzle3AI : DispensingBlockPuzzle
     {
         // Every empty BlockSlot, mapped to the index of the thread it sits in; used by the
         // Continue search and as the last-resort pick.
-        Dictionary<CodeLine, int> firstEmptySlots = new Dictionary<CodeLine, int>();
+        Dictionary<CodeLine, int> emptySlots = new Dictionary<CodeLine, int>();
 
-        foreach (List<CodeLine> row in program.threads)
+        foreach (List<CodeLine> thread in program.threads)
         {
-            foreach (CodeLine line in row)
+            foreach (CodeLine line in thread)
             {
                 if (line.type == CodeLine.LineType.BlockSlot && line.currentBlock == null)
                 {
                     // IndexOf compares references, so two threads holding the same list object
                     // would both report the first index.
-                    firstEmptySlots.Add(line, program.threads.IndexOf(row));
+                    emptySlots.Add(line, program.threads.IndexOf(thread));
                 }
             }
         }
@@ -69,15 +69,15 @@ public class AzazelPuzzle3AI : DispensingBlockPuzzle
             // Continue goes right before a Restart, either a Restart block already placed or a
             // fixed Restart line, whichever empty slot comes first in scan order.
             case CodeBlock.BlockType.Continue:
-                foreach (KeyValuePair<CodeLine, int> pair in firstEmptySlots)
+                foreach (KeyValuePair<CodeLine, int> pair in emptySlots)
                 {
-                    var row = pair.Value;
-                    var index = program.threads[row].IndexOf(pair.Key);
+                    var threadIndex = pair.Value;
+                    var index = program.threads[threadIndex].IndexOf(pair.Key);
                     // Without this bound, a slot at the end of its thread would read past the list
                     // and throw.
-                    if (program.threads[row].Count > index + 1) // Make sure we aren't at the end of the list before we check the next item!
+                    if (program.threads[threadIndex].Count > index + 1) // Make sure we aren't at the end of the list before we check the next item!
                     {
-                        CodeLine nextLine = program.threads[row][index + 1];
+                        CodeLine nextLine = program.threads[threadIndex][index + 1];
                         if (nextLine.currentBlock != null && nextLine.currentBlock.type == CodeBlock.BlockType.Restart)
                         {
                             return pair.Key;
@@ -143,7 +143,7 @@ public class AzazelPuzzle3AI : DispensingBlockPuzzle
                 break;
         }
         // Takes the first empty slot found; null only when the board has no empty slot at all.
-        foreach (KeyValuePair<CodeLine, int> pair in firstEmptySlots)
+        foreach (KeyValuePair<CodeLine, int> pair in emptySlots)
         {
             return pair.Key;
         }

@@ -10,15 +10,15 @@ public class AzazelPuzzle4AI : DispensingBlockPuzzle
     {
         // Empty BlockSlots mapped to their thread index, in scan order; used by the Continue
         // search and the final fallback.
-        Dictionary<CodeLine, int> firstEmptySlots = new Dictionary<CodeLine, int>();
+        Dictionary<CodeLine, int> emptySlots = new Dictionary<CodeLine, int>();
 
-        foreach (List<CodeLine> row in program.threads)
+        foreach (List<CodeLine> thread in program.threads)
         {
-            foreach (CodeLine line in row)
+            foreach (CodeLine line in thread)
             {
                 if (line.type == CodeLine.LineType.BlockSlot && line.currentBlock == null)
                 {
-                    firstEmptySlots.Add(line, program.threads.IndexOf(row));
+                    emptySlots.Add(line, program.threads.IndexOf(thread));
                 }
             }
         }
@@ -74,14 +74,14 @@ public class AzazelPuzzle4AI : DispensingBlockPuzzle
             // Continue goes first into an empty slot directly before a Restart block or Restart
             // line, then [2][7].
             case CodeBlock.BlockType.Continue:
-                foreach (KeyValuePair<CodeLine, int> pair in firstEmptySlots)
+                foreach (KeyValuePair<CodeLine, int> pair in emptySlots)
                 {
-                    var row = pair.Value;
-                    var index = program.threads[row].IndexOf(pair.Key);
+                    var threadIndex = pair.Value;
+                    var index = program.threads[threadIndex].IndexOf(pair.Key);
                     // Stops a last-in-thread slot from indexing one past the end.
-                    if (program.threads[row].Count > index + 1) // Make sure we aren't at the end of the list before we check the next item!
+                    if (program.threads[threadIndex].Count > index + 1) // Make sure we aren't at the end of the list before we check the next item!
                     {
-                        CodeLine nextLine = program.threads[row][index + 1];
+                        CodeLine nextLine = program.threads[threadIndex][index + 1];
                         if (nextLine.currentBlock != null && nextLine.currentBlock.type == CodeBlock.BlockType.Restart)
                         {
                             return pair.Key;
@@ -126,7 +126,7 @@ public class AzazelPuzzle4AI : DispensingBlockPuzzle
                 break;
         }
         // Any empty slot in scan order; null means the board is full.
-        foreach (KeyValuePair<CodeLine, int> pair in firstEmptySlots)
+        foreach (KeyValuePair<CodeLine, int> pair in emptySlots)
         {
             return pair.Key;
         }

@@ -121,14 +121,14 @@ public class DaemonBeelzebub : MonoBehaviour {
 			GameObject spike = (GameObject)GameObject.Instantiate(spikeAttackObject);
 			spike.transform.position = mouthTransform.position;
 			spike.transform.parent = transform.parent;
-			Vector2 spikePos = Vector2.one;
+			Vector2 hoverPosition = Vector2.one;
 			if (i == 1) {
-				spikePos = new Vector2(0, 1);
+				hoverPosition = new Vector2(0, 1);
 			}
 			if (i == 2) {
-				spikePos = new Vector2(-1, 1);
+				hoverPosition = new Vector2(-1, 1);
 			}
-			spike.GetComponent<BeelzebubSpike>().StartSpikeSequence(spikePos, 4f, 1.5f, 10f);
+			spike.GetComponent<BeelzebubSpike>().StartSpikeSequence(hoverPosition, 4f, 1.5f, 10f);
 		}
 	}
 

@@ -189,7 +189,7 @@ public class EnemySpawner : MonoBehaviour
                 int lastSwitch = 0;
                 // Starting as false makes the first three enemies normal, then possibly a switch
                 // at i=3, 6, and so on; a chance of 0 never glitches any.
-                bool lastUsedEnemy = false;
+                bool spawnGlitched = false;
                 for (int i = 0; i < numEnemies; i++)
                 {
                     if (i >= lastSwitch + 3)
@@ -198,12 +198,12 @@ public class EnemySpawner : MonoBehaviour
                         // switches about half of the time.
                         if (Random.Range(0, 100) < glitchedSpawnChance * 100f)
                         {
-                            lastUsedEnemy = !lastUsedEnemy;
+                            spawnGlitched = !spawnGlitched;
                         }    
                         lastSwitch = i;
                     }
                    
-                    if (lastUsedEnemy)
+                    if (spawnGlitched)
                     {
                         allEnemies.Add(Instantiate(glitchedEnemyObject));
                     }
@@ -253,9 +253,9 @@ public class EnemySpawner : MonoBehaviour
 
         enemyDistance = MAX_DIST;
 
-        float screenYBottom = screenYBound * 2f;
+        float screenHeight = screenYBound * 2f;
         // Spreads enemies across a height of 6; for example, 6 enemies are 1 unit apart.
-        float spacing = screenYBottom / numToSpawn;
+        float spacing = screenHeight / numToSpawn;
 
         List<GameObject> allEnemies = InstantiateEnemies(spawnCount, true);
 
@@ -276,8 +276,8 @@ public class EnemySpawner : MonoBehaviour
         
         enemyDistance = MAX_DIST;
 
-        float screenXLeft = screenXBound * 2f;
-        float spacing = screenXLeft / numToSpawn;
+        float screenWidth = screenXBound * 2f;
+        float spacing = screenWidth / numToSpawn;
 
         List<GameObject> allEnemies = InstantiateEnemies(spawnCount, true);
 
@@ -324,8 +324,8 @@ public class EnemySpawner : MonoBehaviour
 
         enemyDistance = MAX_DIST;
 
-        float screenXRight = screenXBound * 2f;
-        float spacing = screenXRight / numToSpawn;
+        float screenWidth = screenXBound * 2f;
+        float spacing = screenWidth / numToSpawn;
 
         List<GameObject> allEnemies = InstantiateEnemies(spawnCount, false);
 

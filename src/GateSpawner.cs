@@ -85,8 +85,8 @@ public class GateSpawner : MonoBehaviour
 
 	void OnCollisionMessage(GameObject other)
 	{
-		string name = other.name.ToLower();
-		if (running && (name.Contains("gate") || name.Contains("enemy")))
+		string otherName = other.name.ToLower();
+		if (running && (otherName.Contains("gate") || otherName.Contains("enemy")))
 		{
 			EndRun();
 			// The wave and the pony start clean on the next run, as after a success.

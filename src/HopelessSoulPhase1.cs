@@ -108,14 +108,14 @@ public class HopelessSoulPhase1 : HopelessSoulBoss {
 
 	private void PerformMovingAttack() {
 		for (int i = 0; i < 2; i++) {
-			GameObject enemy = Instantiate(this.projectilePrefab) as GameObject;
-			enemy.transform.parent = this.transform.parent;
+			GameObject projectile = Instantiate(this.projectilePrefab) as GameObject;
+			projectile.transform.parent = this.transform.parent;
 			// One projectile drops from each side of the boss, 1.4 units out and 3 down, aimed 20
 			// units straight below.
-			enemy.transform.position = this.transform.position + new Vector3((i == 0 ? DROP_OFFSET_X : -DROP_OFFSET_X), -3, 0);
-			enemy.GetComponent<BaseProjectile>().SetTarget(new Vector2(enemy.transform.position.x, enemy.transform.position.y - 20));
-			Destroy(enemy, 5);
-			this.projectiles.Add(enemy);
+			projectile.transform.position = this.transform.position + new Vector3((i == 0 ? DROP_OFFSET_X : -DROP_OFFSET_X), -3, 0);
+			projectile.GetComponent<BaseProjectile>().SetTarget(new Vector2(projectile.transform.position.x, projectile.transform.position.y - 20));
+			Destroy(projectile, 5);
+			this.projectiles.Add(projectile);
 		}	
 
 		this.anim.SetTrigger("handsattack");

@@ -24,8 +24,8 @@ public class HopelessSoulPortal : MonoBehaviour {
 	}
 
 	private void FireProjectile() {
-		GameObject enemy = Instantiate(this.projectilePrefab) as GameObject;
-		enemy.transform.position = this.transform.position;
-		enemy.transform.parent = this.transform.parent;
+		GameObject projectile = Instantiate(this.projectilePrefab) as GameObject;
+		projectile.transform.position = this.transform.position;
+		projectile.transform.parent = this.transform.parent;
 	}
 }

@@ -61,14 +61,14 @@ public class Level5Screen : MonoBehaviour {
 	
 	private void SwitchBG () {
 		// States are saved first so the glitch effect runs only when a layer really changed.
-		bool oldActiveState = hillsBG.activeInHierarchy;
+		bool oldHillsState = hillsBG.activeInHierarchy;
 		bool oldSkyState = skyBG.activeInHierarchy;
 		
 		// Each layer is shown or hidden with an even chance, on its own.
 		hillsBG.SetActive(Random.Range(0, 2) == 0);
 		skyBG.SetActive(Random.Range(0, 2) == 0);
 
-		if (oldActiveState != hillsBG.activeInHierarchy || oldSkyState != skyBG.activeInHierarchy) {
+		if (oldHillsState != hillsBG.activeInHierarchy || oldSkyState != skyBG.activeInHierarchy) {
 			ScreenEffects.instance.Glitch(0.25f, false);
 			AudioController.Instance.PlaySoundWithPitch("glitch", 0.9f, 0.5f);
 		}

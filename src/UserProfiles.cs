@@ -17,7 +17,7 @@ public class UserProfiles : MonoBehaviour
 	private GameObject corruptedDisabledProfile;
 
 	private GameObject currentProfile;
-	private float cachedPanelXPos;
+	private float cachedProfileXPos;
 	private bool corruptedFieldBroken;
 
 	void Start()
@@ -65,7 +65,7 @@ public class UserProfiles : MonoBehaviour
 			// on.
 			button.GetComponent<BoxCollider2D>().enabled = false;
 			// Remembers the original X so the profile can be slid back after it is centred at 0.
-			cachedPanelXPos = currentProfile.transform.position.x;
+			cachedProfileXPos = currentProfile.transform.position.x;
 			currentProfile.transform.position = new Vector2(0f, currentProfile.transform.position.y);
 			foreach (GameObject profile in profileObjects)
 			{
@@ -149,7 +149,7 @@ public class UserProfiles : MonoBehaviour
 	void BackToSelectProfiles()
 	{
 		passwordPanel.SetActive(false);
-		currentProfile.transform.position = new Vector2(cachedPanelXPos, currentProfile.transform.position.y);
+		currentProfile.transform.position = new Vector2(cachedProfileXPos, currentProfile.transform.position.y);
 		currentProfile.GetComponentInChildren<BoxCollider2D>().enabled = true;
 		foreach (GameObject profile in profileObjects)
 		{
